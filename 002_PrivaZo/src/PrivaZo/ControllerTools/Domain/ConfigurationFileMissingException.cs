@@ -1,0 +1,9 @@
+namespace PrivaZo.ControllerTools.Domain
+{
+    /// <summary>
+    /// Raised when the configuration file cannot be found.
+    /// </summary>
+    public class ConfigurationFileMissingException : Common.ControllerToolsException
+    {
+    }
+}

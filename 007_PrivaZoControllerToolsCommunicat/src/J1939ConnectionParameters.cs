@@ -1,0 +1,9 @@
+namespace PrivaZo.ControllerTools.Communication
+{
+    public class J1939ConnectionParameters : ConnectionParameters
+    {
+        public J1939ConnectionParameters()
+        {
+        }
+    }
+}
