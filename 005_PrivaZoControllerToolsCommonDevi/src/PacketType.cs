@@ -9,6 +9,12 @@ namespace PrivaZo.ControllerTools.Common.Device
     /// </summary>
     public static class PacketType
     {
+        /// <summary>
+        /// An acknowledge of a received frame; it carries no other information.
+        /// </summary>
+        [PacketTypeCode]
+        public const byte Response = 0x01;
+
         [PacketTypeCode]
         public const byte Connect = 0x02;
 
@@ -98,6 +104,18 @@ namespace PrivaZo.ControllerTools.Common.Device
 
         [PacketTypeCode]
         public const byte DebugMessage = 0x25;
+
+        /// <summary>
+        /// The reply types that the reprogramming and slave connections filter on.
+        /// </summary>
+        public enum Type : byte
+        {
+            ConnectResponse = PacketType.ConnectResponse,
+            SectorErasePacketResponse = PacketType.SectorEraseResponse,
+            DeviceInfoResponse = PacketType.DeviceInfoResponse,
+            ProgramDataResponse = PacketType.ProgramDataResponse,
+            ProgramDoneResponse = PacketType.ProgramDoneResponse,
+        }
 
         /// <summary>
         /// Returns the constant's name for a type code, or an empty string when no marked constant
