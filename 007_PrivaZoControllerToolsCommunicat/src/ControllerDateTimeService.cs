@@ -86,11 +86,11 @@ namespace PrivaZo.ControllerTools.Communication
             {
                 // Both response types signal the same event. A late response from a timed-out
                 // request can therefore wake a later request of the other kind.
-                case PacketType.ParameterReadResponse:
+                case PacketType.ReadParameterResult:
                     parameterResults = packetReceivedEventArgs.ReceivedPacket;
                     receiveEvent.Set();
                     break;
-                case PacketType.ParameterSetResponse:
+                case PacketType.SetParameterResult:
                     setResults = packetReceivedEventArgs.ReceivedPacket;
                     receiveEvent.Set();
                     break;

@@ -59,7 +59,7 @@ namespace PrivaZo.ControllerTools.Communication
                 return;
             }
 
-            if (packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.FeatureResponse)
+            if (packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.FeatureQueryResponse)
             {
                 // The latest feature response overwrites any earlier one, whichever request it
                 // answers.

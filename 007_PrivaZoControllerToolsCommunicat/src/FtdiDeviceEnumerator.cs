@@ -314,7 +314,7 @@ namespace PrivaZo.ControllerTools.Communication
                             // request is not interleaved with other traffic.
                             instance.LockBus();
 
-                            var data = new Packet(PacketType.EnumerationRequest);
+                            var data = new Packet(PacketType.DeviceInfoRequest);
                             data.InitializeHeader();
                             // One reserved byte with the value 1 fills the request body.
                             data.Append((byte)1); // reserved0

@@ -183,7 +183,7 @@ namespace PrivaZo.ControllerTools.Communication
 
             // A device information reply overwrites the stored controller details; the slave
             // address is always reset to 0 for J1939 devices.
-            if (packet.Packet.Type == PacketType.DeviceInformation)
+            if (packet.Packet.Type == PacketType.DeviceInfoResponse)
             {
                 this.ControllerInformation.SlaveAddress = 0;
                 this.ControllerInformation.SerialNumber = DeviceInfoUnpacker.GetSerialNumber(packet.Packet);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using PrivaZo.ControllerTools.Common;
+using PrivaZo.ControllerTools.Common.Device;
 using NLog;
 using System.Management;
 using System.Threading;

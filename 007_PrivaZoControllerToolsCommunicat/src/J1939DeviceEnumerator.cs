@@ -290,7 +290,7 @@ namespace PrivaZo.ControllerTools.Communication
         {
             // Asks the controller for its device information; the reply is unpacked in
             // J1939Connection.ReceivePacket.
-            Packet txPacket = new Packet(PacketType.DeviceInformationRequest);
+            Packet txPacket = new Packet(PacketType.DeviceInfoRequest);
             txPacket.InitializeHeader((byte)0x00);
             txPacket.Append(0x01);
             txPacket.UpdateLength();

@@ -206,8 +206,8 @@ namespace PrivaZo.ControllerTools.Communication
             {
                 // Both reply types signal the same event and share one stored packet. A reply of
                 // either type therefore wakes whichever operation is waiting.
-                if (packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.SetParametersResults ||
-                    packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.ReadParametersResults)
+                if (packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.SetParameterResult ||
+                    packetReceivedEventArgs.ReceivedPacket.Packet.Type == PacketType.ReadParameterResult)
                 {
                     // The packet is stored before the event is set, so the woken thread reads this
                     // packet.

@@ -356,7 +356,9 @@ namespace PrivaZo.ControllerTools.Communication
             var connectFormatter = new ConnectPacketFormatter();
             // The connect packet carries DeviceConstants.ConnectKey; a key reply of
             // InvalidConnectKey is recorded as FailedKeyValidation.
-            connectFormatter.CreatePacket(connection.Address).AddData(DeviceConstants.ConnectKey).CompletePacket();
+            connectFormatter.CreatePacket(connection.Address);
+            connectFormatter.AddData(DeviceConstants.ConnectKey);
+            connectFormatter.CompletePacket();
 
             reprogrammingPacketFilterType.Clear();
             reprogrammingPacketFilterType.Add((byte)PacketType.Type.ConnectResponse);
@@ -379,7 +381,7 @@ namespace PrivaZo.ControllerTools.Communication
                         Status = ReprogrammingStatus.Connected;
                         // just make sure its actually connect response
                         ConnectionResult = (ConnectResultCode)ConnectionResultParser.GetResult(lastReceivedPacket.Packet);
-                        if (ConnectionResult == ConnectResultCode.InvalidConnectKey)
+                        if (ConnectionResult == ConnectResultCode.KeyValidationFailed)
                         {
                             ReprogrammingResult = ReprogrammingResultCode.FailedKeyValidation;
                         
@@ -419,7 +421,8 @@ namespace PrivaZo.ControllerTools.Communication
             Log.Debug(MethodInfo.GetCurrentMethod().Name);
 
             var rebootFormatter = new RebootPacketFormatter();
-            rebootFormatter.CreatePacket(connection.Address).CompletePacket();
+            rebootFormatter.CreatePacket(connection.Address);
+            rebootFormatter.CompletePacket();
 
             reprogrammingPacketFilterType.Clear();
             reprogrammingPacketFilterType.Add((byte)PacketType.Type.ConnectResponse);
@@ -470,7 +473,9 @@ namespace PrivaZo.ControllerTools.Communication
             var sectorFormatter = new SectorEraseFormatter();
             // The sector numbers to erase are fixed in this packet.
             var sector = new byte[] {4, 5};
-            sectorFormatter.CreatePacket(connection.Address).AddData(sector).CompletePacket();
+            sectorFormatter.CreatePacket(connection.Address);
+            sectorFormatter.AddData(sector);
+            sectorFormatter.CompletePacket();
 
             reprogrammingPacketFilterType.Clear();
             reprogrammingPacketFilterType.Add((byte)PacketType.Type.SectorErasePacketResponse);
@@ -517,7 +522,8 @@ namespace PrivaZo.ControllerTools.Communication
             var programmingFormatter = new ProgrammingDataFormatter();
             // The address goes out in the host byte order given by BitConverter, which is
             // little-endian on typical .NET platforms.
-            programmingFormatter.CreatePacket(connection.Address).AddData(BitConverter.GetBytes(baseAddress));
+            programmingFormatter.CreatePacket(connection.Address);
+            programmingFormatter.AddData(BitConverter.GetBytes(baseAddress));
             // create a new array because we're reusing instance with padding bytes and we dont want the extras
             var dataBytes = new byte[record.dataLen];
             Array.Copy(record.data, dataBytes, record.dataLen);
@@ -579,7 +585,8 @@ namespace PrivaZo.ControllerTools.Communication
             Log.Trace(MethodInfo.GetCurrentMethod().Name);
 
             var programDoneFormatter = new ProgrammingDoneFormatter();
-            programDoneFormatter.CreatePacket(connection.Address).CompletePacket();
+            programDoneFormatter.CreatePacket(connection.Address);
+            programDoneFormatter.CompletePacket();
             
             Status = ReprogrammingStatus.TransmittingData;
             reprogrammingPacketFilterType.Clear();
@@ -616,11 +623,11 @@ namespace PrivaZo.ControllerTools.Communication
                                 {
                                     ReprogrammingResult = ReprogrammingResultCode.Success;
                                 }
-                                else if ( programDoneResult == ProgramDoneResultCode.CrcIncomplete )
+                                else if ( programDoneResult == ProgramDoneResultCode.CrcFailed )
                                 {
                                     ReprogrammingResult = ReprogrammingResultCode.FailedCrcFailed;
                                 }
-                                else if ( programDoneResult == ProgramDoneResultCode.WrongPlatform )
+                                else if ( programDoneResult == ProgramDoneResultCode.HardwarePlatformWrong )
                                 {
                                     ReprogrammingResult = ReprogrammingResultCode.FailedWrongPlatform;
                                 }
@@ -662,7 +669,8 @@ namespace PrivaZo.ControllerTools.Communication
             Log.Trace(MethodInfo.GetCurrentMethod().Name);
 
             var disconnectFormatter = new DisconnectPacketFormatter();
-            disconnectFormatter.CreatePacket(connection.Address).CompletePacket();
+            disconnectFormatter.CreatePacket(connection.Address);
+            disconnectFormatter.CompletePacket();
 
             Status = ReprogrammingStatus.SendingDisconnect;
             // send packet

@@ -179,6 +179,14 @@ namespace PrivaZo.ControllerTools.Communication
         }
 
         /// <summary>
+        /// Reads go through the receiver, which parses whole packets from the socket.
+        /// </summary>
+        public bool Read(byte[] data)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Send a packet.
         /// </summary>
         /// <param name="data"></param>

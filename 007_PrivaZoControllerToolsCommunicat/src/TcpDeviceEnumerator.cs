@@ -13,7 +13,8 @@ using ProtocolType = System.Net.Sockets.ProtocolType;
 namespace PrivaZo.ControllerTools.Communication
 {
     /// <summary>
-    /// Polls one fixed controller address, sends identification requests and collects the devices
+    /// Polls one controller address (the configuration's wifi address, else DefaultAddress), sends
+    /// identification requests and collects the devices
     /// that answer, including secondary ones. Each completed run adds them to the repository and
     /// removes the ones that have timed out.
     /// </summary>
@@ -30,7 +31,12 @@ namespace PrivaZo.ControllerTools.Communication
         public const int DefaultTimeout = 1000;
         public const int DefaultConnectionTimeout = 5000;
 
-        public TcpDeviceEnumerator(IDeviceRepository deviceRepository, IExecutionModel receiveExecutionModel)
+        /// <summary>
+        /// The controller's address when the configuration gives none.
+        /// </summary>
+        public const string DefaultAddress = "192.168.5.1";
+
+        public TcpDeviceEnumerator(IDeviceRepository deviceRepository, IExecutionModel receiveExecutionModel, string address)
         {
             _deviceRepository = deviceRepository;
             _discoveredDevices = new List<IDeviceConnection>();
@@ -40,7 +46,7 @@ namespace PrivaZo.ControllerTools.Communication
 
             _expectedDevices = new List<TcpDeviceConnection>()
             {
-                new TcpDeviceConnection(new PelsalixSocket(AddressFamily.InterNetwork, SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp), receiveExecutionModel, IPAddress.Parse("192.168.5.1"), 2000),
+                new TcpDeviceConnection(new PelsalixSocket(AddressFamily.InterNetwork, SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp), receiveExecutionModel, IPAddress.Parse(string.IsNullOrEmpty(address) ? DefaultAddress : address), 2000),
             };
             _expectedDevices[0].PacketReceived += TcpDeviceEnumerator_PacketReceived;
             _expectedDevices[0].UnroutedPacketReceived += UnroutedPacketReceived;

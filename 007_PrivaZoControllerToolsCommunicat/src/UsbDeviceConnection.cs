@@ -280,7 +280,7 @@ namespace PrivaZo.ControllerTools.Communication
             }
 
             // See if this is the device information packet from the controller
-            if ((packet.Packet.SourceAddress == this.Address) && (packet.Packet.Type == (byte) PacketType.DeviceInformation))
+            if ((packet.Packet.SourceAddress == this.Address) && (packet.Packet.Type == (byte) PacketType.DeviceInfoResponse))
             {
                 // The master's own device information packet refreshes ControllerInformation in
                 // place. This runs before PacketReceived fires, so handlers see the updated

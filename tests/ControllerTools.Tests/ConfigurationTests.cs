@@ -28,6 +28,7 @@ namespace ControllerTools.Tests
                         && service.GetEnableLiveData() && service.GetEnableDataLogging() && service.GetEnableChangeConfiguration());
             Assert.NotNull(service.GetLogo());
             Assert.False(configuration.ConnectionSettings.EnableJ1939);
+            Assert.Equal("127.0.0.1", configuration.ConnectionSettings.Wifi.Address);
 
             var root = configuration.Parameters.Single();
             Assert.Equal(new[] { "Settings", "Status" }, root.Categories.Select(c => c.Name));

@@ -1607,9 +1607,10 @@ namespace PrivaZo.ControllerTools.Common.Configuration
                             ParseJ1939ConnectionSettings(connectionNode);
                             break;
 
-                        // Wifi and usb are accepted so that they do not fall into the throwing
-                        // default case, but they carry no settings.
+                        // Usb is accepted so that it does not fall into the throwing default
+                        // case, but it carries no settings.
                         case "wifi":
+                            ParsedConfiguration.ConnectionSettings.Wifi = new WifiConnectionSettings { Address = connectionNode.Attributes?["address"]?.Value };
                             break;
 
                         case "usb":
