@@ -170,9 +170,9 @@ namespace PrivaZo.ControllerTools.Communication
 
             } while (--retries > 0 && !status);
 
-            // This runs even when all connect attempts failed; the file is only processed when its
-            // extension is exactly ".hex", and the comparison is case-sensitive.
-            if (Path.GetExtension(softwareFileName) == ".hex" && ProcessHexRecordFile() && SendDisconnect())
+            // The file is only processed after a successful connect, and when its extension is
+            // exactly ".hex"; the comparison is case-sensitive.
+            if (status && Path.GetExtension(softwareFileName) == ".hex" && ProcessHexRecordFile() && SendDisconnect())
             {
                 return true;
             }
