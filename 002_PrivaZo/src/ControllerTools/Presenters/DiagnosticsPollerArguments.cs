@@ -1,6 +1,6 @@
-namespace ControllerTools.Presenters
+namespace PrivaZo.ControllerTools.Presenters
 {
-    using ControllerTools.Communication;
+    using PrivaZo.ControllerTools.Communication;
 
     /// <summary>
     /// The diagnostics poller arguments.

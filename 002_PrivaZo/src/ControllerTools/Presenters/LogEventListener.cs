@@ -1,15 +1,15 @@
-namespace ControllerTools.Presenters
+namespace PrivaZo.ControllerTools.Presenters
 {
     using System;
 
-    using ControllerTools.Common.Configuration;
-    using ControllerTools.Common.Device;
-    using ControllerTools.Common.Parameters;
-    using ControllerTools.Communication;
-    using ControllerTools.DataLogging;
-    using ControllerTools.Models;
-    using ControllerTools.Services;
-    using ControllerTools.Views;
+    using PrivaZo.ControllerTools.Common.Configuration;
+    using PrivaZo.ControllerTools.Common.Device;
+    using PrivaZo.ControllerTools.Common.Parameters;
+    using PrivaZo.ControllerTools.Communication;
+    using PrivaZo.ControllerTools.DataLogging;
+    using PrivaZo.ControllerTools.Models;
+    using PrivaZo.ControllerTools.Services;
+    using PrivaZo.ControllerTools.Views;
 
     using NLog;
 

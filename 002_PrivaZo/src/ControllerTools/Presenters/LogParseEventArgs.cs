@@ -1,6 +1,6 @@
 using System;
 
-namespace ControllerTools.Presenters
+namespace PrivaZo.ControllerTools.Presenters
 {
     /// <summary>
     /// Carries the host files and output location for converting downloaded logs.

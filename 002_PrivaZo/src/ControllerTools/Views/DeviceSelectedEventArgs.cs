@@ -1,6 +1,6 @@
 using System;
 
-namespace ControllerTools.Views
+namespace PrivaZo.ControllerTools.Views
 {
     /// <summary>
     /// Represents <see cref="EventArgs"/> for a device selection.

@@ -1,15 +1,15 @@
 #region
 
 using System;
-using ControllerTools.Common.Configuration;
-using ControllerTools.Models;
-using ControllerTools.Services;
-using ControllerTools.Views;
+using PrivaZo.ControllerTools.Common.Configuration;
+using PrivaZo.ControllerTools.Models;
+using PrivaZo.ControllerTools.Services;
+using PrivaZo.ControllerTools.Views;
 using WinFormsMvp;
 
 #endregion
 
-namespace MVP_Trial.Presenters
+namespace PrivaZo.ControllerTools.Presenters
 {
     public class InitializationPresenter : Presenter<IInitializationView>
     {

@@ -1,4 +1,4 @@
-using ControllerTools.Models;
+using PrivaZo.ControllerTools.Models;
 using WinFormsMvp;
 
 namespace MVP_Trial.Views

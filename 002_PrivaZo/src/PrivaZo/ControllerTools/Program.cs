@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Resolution;
 using WinFormsMvp.Binder;
 using WinFormsMvp.Messaging;
 using PrivaZo.ControllerTools.Common.Configuration;
@@ -161,10 +163,10 @@ namespace PrivaZo.ControllerTools
             var connectionConfig = UnityContainer.Resolve<IApplicationConfigurationService>().GetConfiguration().ConnectionSettings;
             IDeviceConnectionManager[] connectionManagers = new IDeviceConnectionManager[3];
             ConnectionManagerFactory connectionFactory = new ConnectionManagerFactory();
-            connectionManagers[0] = connectionConfig.EnableUsb ? connectionFactory.GetConnectionManager(ConnectionType.USB) : null;
+            connectionManagers[0] = connectionConfig.EnableUsb ? connectionFactory.GetConnectionManager(ConnectionType.Ftdi) : null;
             connectionManagers[1] = connectionConfig.EnableJ1939 ? connectionFactory.GetConnectionManager(ConnectionType.J1939) : null;
             // The TCP connection is always created.
-            connectionManagers[2] = connectionFactory.GetConnectionManager(ConnectionType.TCP);
+            connectionManagers[2] = connectionFactory.GetConnectionManager(ConnectionType.Tcp);
             return connectionManagers;
         }
 
@@ -231,7 +233,8 @@ namespace PrivaZo.ControllerTools
                 // A second background model, separate from the polling worker. It is handed to the
                 // enumerator and started after polling.
                 PeriodicBackgroundExecutionModel deviceReceiveExecutionModel = new PeriodicBackgroundExecutionModel(5);
-                TcpDeviceEnumerator tcpDeviceEnumeratorService = UnityContainer.Resolve<TcpDeviceEnumerator>(new ParameterOverride("connectionManager", tcpConnectionManager), new ParameterOverride("receiveExecutionModel", deviceReceiveExecutionModel));
+                var wifi = UnityContainer.Resolve<IApplicationConfigurationService>().GetConfiguration().ConnectionSettings.Wifi;
+                TcpDeviceEnumerator tcpDeviceEnumeratorService = UnityContainer.Resolve<TcpDeviceEnumerator>(new ParameterOverride("connectionManager", tcpConnectionManager), new ParameterOverride("receiveExecutionModel", deviceReceiveExecutionModel), new ParameterOverride("address", wifi?.Address ?? string.Empty));
                 TcpConnectionManagerInitParameters tcpInitParameters = new TcpConnectionManagerInitParameters
                 {
                     DeviceEnumerator = tcpDeviceEnumeratorService,

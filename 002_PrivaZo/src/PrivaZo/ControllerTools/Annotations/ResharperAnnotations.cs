@@ -71,25 +71,6 @@ namespace PrivaZo.ControllerTools.Annotations
   public sealed class InvokerParameterNameAttribute : Attribute { }
 
   /// <summary>
-  /// Indicates that the marked method raises a property change notification.
-  /// </summary>
-  [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
-  public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
-  {
-    /// <summary>
-    /// With no argument, ParameterName stays null.
-    /// </summary>
-    public NotifyPropertyChangedInvocatorAttribute() { }
-
-    public NotifyPropertyChangedInvocatorAttribute(string parameterName)
-    {
-      ParameterName = parameterName;
-    }
-
-    public string ParameterName { get; private set; }
-  }
-
-  /// <summary>
   /// Describes the dependency between the inputs and the output of the marked method.
   /// </summary>
   [AttributeUsage(AttributeTargets.Method, AllowMultiple = true, Inherited = true)]

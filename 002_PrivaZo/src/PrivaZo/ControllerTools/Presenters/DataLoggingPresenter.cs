@@ -364,18 +364,15 @@ namespace PrivaZo.ControllerTools.Presenters
 
 			switch (fileOpArgs.Operation)
 			{
-				case FileOperation.ListDirectory:
+				case FileOperation.DirectoryListing:
 					worker.RunWorkerCompleted += this.DirectoryListCompleted;
 					break;
 
-				case FileOperation.ReadFile:
+				case FileOperation.OpenFileRead:
 					View.EnableControls(true);
 					break;
 
-				case FileOperation.WriteFile:
-					break;
-
-				case FileOperation.StreamFile:
+				case FileOperation.OpenFileWrite:
 					break;
 
 				case FileOperation.RemoveFile:
@@ -472,16 +469,16 @@ namespace PrivaZo.ControllerTools.Presenters
 
 			switch (fileOpArgs.Operation)
 			{
-				case FileOperation.ListDirectory:
+				case FileOperation.DirectoryListing:
 					doWorkEventArgs.Result = op.ListDirectory();
 					break;
 
-				case FileOperation.ReadFile:
+				case FileOperation.OpenFileRead:
 					doWorkEventArgs.Result = op.ReadFile(sender, (fileOpArgs as FileReadArguments).FilePathOnDevice,
 						(fileOpArgs as FileReadArguments).FilePathOnHost, (fileOpArgs as FileReadArguments).FileSize);
 					break;
 
-				case FileOperation.WriteFile:
+				case FileOperation.OpenFileWrite:
 					doWorkEventArgs.Result = op.WriteFile(sender, (fileOpArgs as FileWriteArguments).FilePathOnDevice,
 						(fileOpArgs as FileWriteArguments).FilePathOnHost);
 					break;

@@ -258,7 +258,7 @@ namespace PrivaZo.ControllerTools.Presenters
         var programmingResultMessage = GetProgrammingResultMessage(reprogrammingService.ReprogrammingResult);
         KnownColor color;
         // Any result other than Successful is shown in red.
-        if (reprogrammingService.ReprogrammingResult == ReprogrammingResultCode.Successful) {
+        if (reprogrammingService.ReprogrammingResult == ReprogrammingResultCode.Success) {
           color = KnownColor.Black;
         }
         else {
@@ -274,28 +274,28 @@ namespace PrivaZo.ControllerTools.Presenters
     private string GetProgrammingResultMessage(ReprogrammingResultCode reprogrammingResult) {
       string msg;
       switch (reprogrammingResult) {
-        case ReprogrammingResultCode.Successful:
+        case ReprogrammingResultCode.Success:
           msg = "Programming Successful";
           break;
-        case ReprogrammingResultCode.ConnectionTimedOut:
+        case ReprogrammingResultCode.FailedTimeout:
           msg = "Programming failed - Timed out while waiting for the device to respond.";
           break;
-        case ReprogrammingResultCode.UnableToOpenConnection:
+        case ReprogrammingResultCode.FailedKeyValidation:
           msg = "Programming failed - Unable to connect to the device for the reprogramming operation.";
           break;
-        case ReprogrammingResultCode.RebootFailed:
+        case ReprogrammingResultCode.FailedReboot:
           msg = "Programming failed - Unable to reboot the device.";
           break;
-        case ReprogrammingResultCode.UnableToEnterProgrammingMode:
+        case ReprogrammingResultCode.FailedEraseSector:
           msg = "Programming failed - Unable to erase the device's memory.";
           break;
-        case ReprogrammingResultCode.UnableToWriteMemory:
+        case ReprogrammingResultCode.FailedDataWrite:
           msg = "Programming failed - Unable to write the programming file on the device.";
           break;
-        case ReprogrammingResultCode.CrcVerificationFailed:
+        case ReprogrammingResultCode.FailedCrcFailed:
           msg = "Programming failed - CRC verification failed";
           break;
-        case ReprogrammingResultCode.InvalidProgrammingFile:
+        case ReprogrammingResultCode.FailedWrongPlatform:
           msg = "Programming failed - The programming file was not intented for this device.";
           break;
         // Covers result codes not listed above.

@@ -302,10 +302,10 @@ namespace PrivaZo.ControllerTools.Presenters
                                 break;
                             // When the whole operation fails, no parameter in the batch is changed
                             // or flagged. They keep their previous values.
-                            case ParameterReadOperationResults.ResultCode.SentSendFailed:
+                            case ParameterReadOperationResults.ResultCode.SendFailed:
                                 View.ShowReadSendFailed();
                                 break;
-                            case ParameterReadOperationResults.ResultCode.Timeout:
+                            case ParameterReadOperationResults.ResultCode.ReceiveTimeout:
                                 View.ShowReadTimeout();
                                 break;
                             case ParameterReadOperationResults.ResultCode.ParsingFailed:

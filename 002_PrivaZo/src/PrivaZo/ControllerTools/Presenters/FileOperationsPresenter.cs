@@ -162,18 +162,18 @@ namespace PrivaZo.ControllerTools.Presenters
 
             switch (opArgs.Operation)
             {
-                case FileOperation.DirectoryList:
+                case FileOperation.DirectoryListing:
                     doWorkEventArgs.Result = fileService.ListDirectory();
                     break;
-                case FileOperation.Read:
+                case FileOperation.OpenFileRead:
                     // The worker is passed as sender so the service can report progress through
                     // it.
                     doWorkEventArgs.Result = fileService.ReadFile(sender, ((opArgs as FileReadArguments)).FilePathOnDevice, ((opArgs as FileReadArguments)).FilePathOnHost, ((opArgs as FileReadArguments)).FileSize);
                     break;
-                case FileOperation.Write:
+                case FileOperation.OpenFileWrite:
                     doWorkEventArgs.Result = fileService.WriteFile(sender, ((opArgs as FileWriteArguments)).FilePathOnDevice, ((opArgs as FileWriteArguments)).FilePathOnHost);
                     break;
-                case FileOperation.Remove:
+                case FileOperation.RemoveFile:
                     doWorkEventArgs.Result = fileService.RemoveFile(((opArgs as FileRemoveArguments)).FilePathOnDevice);
                     break;
             }
@@ -201,12 +201,12 @@ namespace PrivaZo.ControllerTools.Presenters
 
             switch (fileOpArgs.Operation)
             {
-                case FileOperation.DirectoryList:
+                case FileOperation.DirectoryListing:
                     worker.RunWorkerCompleted += DirectoryListCompleted;
                     break;
-                case FileOperation.Write:
-                case FileOperation.Read:
-                case FileOperation.Remove:
+                case FileOperation.OpenFileWrite:
+                case FileOperation.OpenFileRead:
+                case FileOperation.RemoveFile:
                     worker.RunWorkerCompleted += FileOperationCompleted;
                     break;
             }

@@ -369,7 +369,7 @@ namespace PrivaZo.ControllerTools.Presenters
                         ParameterReadOperationResults results = new ParametersService(connection).ReadParameters(connectionParameters);
                         // When a batch is not Completed, its parameters get no entry at all, so
                         // the page shows no result for them this round.
-                        if (results.Result == ParameterReadOperationResults.ResultCode.Completed)
+                        if (results.Result == ParameterReadOperationResults.ResultCode.Success)
                         {
                             // Perform a scan of all params we could read
                             foreach (ParameterReadResultFragment parameterResult in results.Parameters)

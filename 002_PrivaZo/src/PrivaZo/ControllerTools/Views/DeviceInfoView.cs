@@ -124,19 +124,19 @@ namespace PrivaZo.ControllerTools.Views
         {
             switch (platform)
             {
-                case HardwarePlatform.Falcon:
+                case HardwarePlatform.FalconController:
                     return "Falcon Controller";
 
-                case HardwarePlatform.Oriole:
+                case HardwarePlatform.OrioleController:
                     return "Oriole Controller";
 
-                case HardwarePlatform.Merlin:
+                case HardwarePlatform.MerlinLoadCellModule:
                     return "Merlin Load Cell Interface Module";
 
                 case HardwarePlatform.TestJig:
                     return "PELSALIX Test Jig";
 
-                case HardwarePlatform.Mux:
+                case HardwarePlatform.MuxBoard:
                     return "PELSALIX ATE Mux Board";
 
                 case HardwarePlatform.Undefined:
@@ -167,7 +167,7 @@ namespace PrivaZo.ControllerTools.Views
             if ((accessories & AccessoryFlags.Bluetooth) != 0)
                 _elements.Add("Accessory: Bluetooth");
 
-            if ((accessories & AccessoryFlags.WiFi) != 0)
+            if ((accessories & AccessoryFlags.Wifi) != 0)
                 _elements.Add("Accesorry: WiFi");
 
             if ((accessories & AccessoryFlags.Reserved4) != 0)

@@ -137,31 +137,31 @@ namespace PrivaZo.ControllerTools.Views {
                MessageBox.Show("Programming successfully completed.", "Reprogramming Complete", MessageBoxButtons.OK, MessageBoxIcon.Information);
                break;
 
-            case ReprogrammingResultCode.ErrorTimeout:
+            case ReprogrammingResultCode.FailedTimeout:
                MessageBox.Show("Programming failed - Timed out while waiting for the device to respond.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorConnecting:
+            case ReprogrammingResultCode.FailedKeyValidation:
                MessageBox.Show("Programming failed - Unable to connect to the device for the reprogramming operation.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorReset:
+            case ReprogrammingResultCode.FailedReboot:
                MessageBox.Show("Programming failed - Unable to reboot the device.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorErase:
+            case ReprogrammingResultCode.FailedEraseSector:
                MessageBox.Show("Programming failed - Unable to erase the device's memory.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorWriteProgram:
+            case ReprogrammingResultCode.FailedDataWrite:
                MessageBox.Show("Programming failed - Unable to write the programming file on the device.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorCrc:
+            case ReprogrammingResultCode.FailedCrcFailed:
                MessageBox.Show("Programming failed - CRC verification failed", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 
-            case ReprogrammingResultCode.ErrorSoftwarePartNumber:
+            case ReprogrammingResultCode.FailedWrongPlatform:
                MessageBox.Show("Programming failed - The programming file was not intented for this device.", "Reprogramming Unsuccessful", MessageBoxButtons.OK, MessageBoxIcon.Error);
                break;
 

@@ -459,7 +459,7 @@ namespace PrivaZo.ControllerTools.Views
                 
                 switch (editingParameter.Descriptor.ParameterType)
                 {
-                    case (ParameterType.Integer):
+                    case (ParameterType.Numeric):
                         editorControl = new NumericParameterDisplay(editingParameter);
                         break;
                     case (ParameterType.String):
@@ -547,25 +547,25 @@ namespace PrivaZo.ControllerTools.Views
                 // code throws ArgumentOutOfRangeException, which is not caught here.
                 switch ((ParameterResultCode) setResult.ResultCode.Value)
                 {
-                    case ParameterResultCode.ReadFault:
+                    case ParameterResultCode.Error:
                         errorMessage = string.Format("An error occurred reading parameter identifier {0}", setResult.ParameterId);
-                        // Each failure case sets its message and then jumps to Ok, so status
-                        // reporting lives in one place; a plain Ok leaves the message null and
+                        // Each failure case sets its message and then jumps to Okay, so status
+                        // reporting lives in one place; a plain Okay leaves the message null and
                         // shows nothing.
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.IdOutOfRange:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.InvalidParameter:
                         errorMessage = string.Format("Invalid parameter identifier {0}", setResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.ValueOutOfRange:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.OutOfRange:
                         errorMessage = string.Format("Value is out of range for parameter {0}", setResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
+                        goto case ParameterResultCode.Okay;
                     case ParameterResultCode.AccessDenied:
                         errorMessage = string.Format("Access denied (not writeable) for parameter {0}", setResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.InvalidParameter:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.IncorrectFormat:
                         errorMessage = "Invalid/incorrect format for parameter";
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.Ok:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.Okay:
                         if(errorMessage != null)
                             Model.UpdateStatusMessage(string.Format("Parameter set operation failed: {0}", errorMessage), KnownColor.Red);
                         break;
@@ -597,22 +597,22 @@ namespace PrivaZo.ControllerTools.Views
                 // an unrecognised code throws out of this method.
                 switch ((ParameterResultCode) readResult.ResultCode.Value)
                 {
-                    case ParameterResultCode.ReadFault:
+                    case ParameterResultCode.Error:
                         errorMessage = string.Format("An error occurred reading parameter identifier {0}", readResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.IdOutOfRange:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.InvalidParameter:
                         errorMessage = string.Format("Invalid parameter identifier {0}", readResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.ValueOutOfRange:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.OutOfRange:
                         errorMessage = string.Format("Value is out of range for parameter {0}", readResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
+                        goto case ParameterResultCode.Okay;
                     case ParameterResultCode.AccessDenied:
                         errorMessage = string.Format("Access denied (not readable) for parameter {0}", readResult.ParameterId);
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.InvalidParameter:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.IncorrectFormat:
                         errorMessage = "Invalid/incorrect format for parameter";
-                        goto case ParameterResultCode.Ok;
-                    case ParameterResultCode.Ok:
+                        goto case ParameterResultCode.Okay;
+                    case ParameterResultCode.Okay:
                     if (errorMessage != null)
                             Model.UpdateStatusMessage(string.Format("Parameter set operation failed: {0}", errorMessage), KnownColor.Red);
                         break;
