@@ -76,6 +76,13 @@ namespace PrivaZo.ControllerTools.Presenters
                 {
                     return;
                 }
+
+                // As at the start: the chosen file is stored as the default, when asked, and is
+                // opened by the next start.
+                if (dialogResult == DialogResult.OK && openConfigurationView.Model.UseAsDefaultConfiguration)
+                {
+                    Program.UnityContainer.Resolve<ISettingsStorage>().SetInitialConfigFile(openConfigurationView.SelectedFile);
+                }
             }
         }
 

@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using PrivaZo.ControllerTools.Services;
+
+namespace ControllerTools.Tests
+{
+    /// <summary>
+    /// Runs the program's own start (Program.Main) in an application domain of its own, with a
+    /// working folder and an application configuration file of its own, and works its windows
+    /// by their controls, as a person would.
+    /// </summary>
+    public class ProgramSession : MarshalByRefObject
+    {
+        private Thread _main;
+
+        /// <summary>
+        /// A new session: the folder gets the given configurations (copies of the shipped one,
+        /// the TCP address pointed at the stand-in), the domain its own app.config.
+        /// </summary>
+        public static ProgramSession Create(string wifiAddress, params string[] configurationNames)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid())).FullName;
+            var shipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.jcf"));
+            foreach (var name in configurationNames)
+            {
+                File.WriteAllText(Path.Combine(folder, name), shipped.Replace("127.0.0.1", wifiAddress));
+            }
+
+            var setup = new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = Path.Combine(folder, "ControllerTools.exe.config")
+            };
+            File.WriteAllText(setup.ConfigurationFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration />");
+            var domain = AppDomain.CreateDomain(folder, null, setup);
+            var session = (ProgramSession)domain.CreateInstanceAndUnwrap(typeof(ProgramSession).Assembly.FullName, typeof(ProgramSession).FullName);
+            session.Folder = folder;
+            return session;
+        }
+
+        public string Folder { get; set; }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public void Start()
+        {
+            Environment.CurrentDirectory = Folder;
+            var main = typeof(PrivaZo.ControllerTools.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            _main = new Thread(() => main.Invoke(null, null)) { IsBackground = true };
+            _main.SetApartmentState(ApartmentState.STA);
+            _main.Start();
+        }
+
+        public bool Exited(int milliseconds)
+        {
+            return _main.Join(milliseconds);
+        }
+
+        public string InitialConfigFile()
+        {
+            return new SettingsStorage().GetInitialConfigFile();
+        }
+
+        private Form Find(string formType)
+        {
+            return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == formType && f.Visible);
+        }
+
+        /// <summary>
+        /// Waits until the form is shown and condition (a member path, see Read) is not empty.
+        /// </summary>
+        public bool WaitFor(string formType, string path = null, int milliseconds = 20000)
+        {
+            var end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                if (Find(formType) != null && (path == null || !string.IsNullOrEmpty(Read(formType, path))))
+                {
+                    return true;
+                }
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Reads a member path from the form on its own thread, e.g. "Text",
+        /// "statusBarConnectionPanel.Text".
+        /// </summary>
+        public string Read(string formType, string path)
+        {
+            var form = Find(formType);
+            if (form == null)
+            {
+                return null;
+            }
+
+            string result = null;
+            form.Invoke(new Action(() =>
+            {
+                object value = form;
+                foreach (var member in path.Split('.'))
+                {
+                    if (value == null)
+                    {
+                        break;
+                    }
+                    var type = value.GetType();
+                    var field = type.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    value = field != null ? field.GetValue(value) : type.GetProperty(member).GetValue(value, null);
+                }
+                result = value == null ? null : value.ToString();
+            }));
+            return result;
+        }
+
+        /// <summary>
+        /// Runs an action on a control of the form, by field name, without waiting (it may open a
+        /// modal dialog): "click", "check", or "select:N".
+        /// </summary>
+        public void Act(string formType, string field, string action)
+        {
+            var form = Find(formType);
+            var control = form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            form.BeginInvoke(new Action(() =>
+            {
+                if (action == "click")
+                {
+                    var button = control as Button;
+                    if (button != null)
+                    {
+                        button.PerformClick();
+                    }
+                    else
+                    {
+                        ((ToolStripItem)control).PerformClick();
+                    }
+                }
+                else if (action == "check")
+                {
+                    ((CheckBox)control).Checked = true;
+                }
+                else
+                {
+                    ((ListControl)control).SelectedIndex = int.Parse(action.Substring("select:".Length));
+                }
+            }));
+            Thread.Sleep(300);
+        }
+
+        public string[] TabNames()
+        {
+            var form = Find("MainView");
+            string[] names = null;
+            form.Invoke(new Action(() =>
+            {
+                var tabs = (TabControl)form.GetType().GetField("pagesTabControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                names = tabs.TabPages.Cast<TabPage>().Select(t => t.Text).ToArray();
+            }));
+            return names;
+        }
+
+        public void Close(string formType)
+        {
+            var form = Find(formType);
+            if (form != null)
+            {
+                form.BeginInvoke(new Action(form.Close));
+            }
+        }
+    }
+}
