@@ -323,6 +323,7 @@ namespace PrivaZo.ControllerTools.Communication
                     ControllerInformation.SoftwareVersion = DeviceInfoUnpacker.GetSoftwareVersion(packet.Packet);
                     ControllerInformation.DeviceName = DeviceInfoUnpacker.GetDeviceName(packet.Packet);
                     ControllerInformation.HardwareRevision = DeviceInfoUnpacker.GetHardwareRevision(packet.Packet);
+                    ControllerInformation.PlatformId = DeviceInfoUnpacker.GetPlatformId(packet.Packet);
                 }
             }
 

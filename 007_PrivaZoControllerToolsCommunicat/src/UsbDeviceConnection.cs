@@ -295,6 +295,7 @@ namespace PrivaZo.ControllerTools.Communication
                 this.ControllerInformation.SoftwareVersion = DeviceInfoUnpacker.GetSoftwareVersion(packet.Packet);
                 this.ControllerInformation.DeviceName = DeviceInfoUnpacker.GetDeviceName(packet.Packet);
                 this.ControllerInformation.HardwareRevision = DeviceInfoUnpacker.GetHardwareRevision(packet.Packet);
+                this.ControllerInformation.PlatformId = DeviceInfoUnpacker.GetPlatformId(packet.Packet);
             }
 
             PacketLog.Debug("Packet received: {0}", packet.Packet.ToString());

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,9 +70,26 @@ namespace ControllerTools.Tests
             return new SettingsStorage().GetInitialConfigFile();
         }
 
-        private Form Find(string formType)
+        /// <summary>
+        /// A shown form of that type, else a control of that type on a shown form.
+        /// </summary>
+        private Control Find(string type)
         {
-            return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == formType && f.Visible);
+            var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+            return forms.LastOrDefault(f => f.GetType().Name == type) ??
+                   forms.Select(f => Descendants(f).FirstOrDefault(c => c.GetType().Name == type)).LastOrDefault(c => c != null);
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                {
+                    yield return descendant;
+                }
+            }
         }
 
         /// <summary>
@@ -116,7 +135,8 @@ namespace ControllerTools.Tests
                     var field = type.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     value = field != null ? field.GetValue(value) : type.GetProperty(member).GetValue(value, null);
                 }
-                result = value == null ? null : value.ToString();
+                var items = value as IEnumerable;
+                result = value == null ? null : value is string || items == null ? value.ToString() : string.Join("\n", items.Cast<object>());
             }));
             return result;
         }
@@ -133,23 +153,28 @@ namespace ControllerTools.Tests
             {
                 if (action == "click")
                 {
-                    var button = control as Button;
-                    if (button != null)
+                    var item = control as ToolStripItem;
+                    if (item != null)
                     {
-                        button.PerformClick();
+                        item.PerformClick();
                     }
                     else
                     {
-                        ((ToolStripItem)control).PerformClick();
+                        ((Button)control).PerformClick();
                     }
                 }
                 else if (action == "check")
                 {
                     ((CheckBox)control).Checked = true;
                 }
+                else if (action.StartsWith("row:"))
+                {
+                    var grid = (DataGridView)control;
+                    grid.CurrentCell = grid.Rows[int.Parse(action.Substring("row:".Length))].Cells[0];
+                }
                 else
                 {
-                    ((ListControl)control).SelectedIndex = int.Parse(action.Substring("select:".Length));
+                    control.GetType().GetProperty("SelectedIndex").SetValue(control, int.Parse(action.Substring("select:".Length)), null);
                 }
             }));
             Thread.Sleep(300);
@@ -157,7 +182,7 @@ namespace ControllerTools.Tests
 
         public string[] TabNames()
         {
-            var form = Find("MainView");
+            var form = (Form)Find("MainView");
             string[] names = null;
             form.Invoke(new Action(() =>
             {
@@ -172,7 +197,7 @@ namespace ControllerTools.Tests
             var form = Find(formType);
             if (form != null)
             {
-                form.BeginInvoke(new Action(form.Close));
+                form.BeginInvoke(new Action(((Form)form).Close));
             }
         }
     }

@@ -230,12 +230,11 @@ namespace PrivaZo.ControllerTools.Presenters
             var messageContent = new GenericMessage<bool>(sender, false);
             PresenterBinder.MessageBus.Send(messageContent, MessageTokens.EnableSwitchingPages);
             PresenterBinder.MessageBus.Send(new MainViewPresenter.UpdateStatusBarMessage(this, "Programming operation started"), MessageTokens.UpdateStatusBar);
-            // Handlers are attached only after DoReprogramming is called; if that call finishes or
-            // reports progress before returning, those events are missed and the operation is
-            // never released.
-            reprogrammingService.DoReprogramming();
+            // Handlers are attached before DoReprogramming starts the work, so no progress or
+            // completion event is missed.
             reprogrammingService.ProgressChanged      += ServiceOnProgressChanged;
             reprogrammingService.ReprogrammingCompleted += service_ReprogrammingCompleted;
+            reprogrammingService.DoReprogramming();
           }
           else {
             CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
