@@ -136,7 +136,7 @@ namespace PrivaZo.ControllerTools.FileOperations
         // 1 byte of filename,
         // 1 byte of the filename null terminator,
         // FileAttributesSize bytes for the file attributes.
-        if (-1 == fileNameLength || (startIndex + fileNameLength + DirectoryListingParser.FileAttributesSize) > endIndex)
+        if (0 > fileNameLength || (startIndex + fileNameLength + DirectoryListingParser.FileAttributesSize) > endIndex)
         {
           // A missing terminator or a truncated attribute block ends the parse. Entries already
           // read are kept and the rest is dropped silently.

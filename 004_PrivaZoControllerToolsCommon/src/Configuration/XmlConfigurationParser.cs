@@ -519,6 +519,10 @@ namespace PrivaZo.ControllerTools.Common.Configuration
                         ParseParameterSpecifics((EnumerationParameterDescriptor)retVal, attributes, node);
                         break;
 
+                    case ParameterType.Struct:
+                        ParseParameterSpecifics((StructParameterDescriptor)retVal, attributes, node);
+                        break;
+
                     default:
                         throw new InvalidConfigurationException(string.Format("Unsupported parameter type {0}", type.ToString()), GetType().FullName);
                 }
@@ -594,6 +598,10 @@ namespace PrivaZo.ControllerTools.Common.Configuration
 
                 case ParameterType.Enumeration:
                     retVal = new EnumerationParameterDescriptor(id, name);
+                    break;
+
+                case ParameterType.Struct:
+                    retVal = new StructParameterDescriptor(id, name);
                     break;
 
                 default:

@@ -126,7 +126,7 @@ namespace PrivaZo.ControllerTools.Presenters
 
 	                // Picks the index whose Created time is nearest to dateFrom. LogFiles is
 	                // sorted newest first, so this index is usually the higher one and becomes the
-	                // exclusive end of the loop below.
+	                // last index of the loop below.
 	                long diff = Int64.MaxValue;
 	                int minDateValue = Int32.MaxValue;
 
@@ -157,11 +157,11 @@ namespace PrivaZo.ControllerTools.Presenters
 	                    }
 	                }
 
-                    // The file nearest dateTo is the start index. For example, with the files
-                    // nearest dateTo at index 2 and dateFrom at index 5, indexes 2, 3 and 4 are
-                    // downloaded and index 5 is not.
+                    // The file nearest dateTo is the start index and the file nearest dateFrom
+                    // the last. For example, with the files nearest dateTo at index 2 and dateFrom
+                    // at index 5, indexes 2, 3, 4 and 5 are downloaded.
                     minDateCount = maxDateValue;
-	                fileCount = minDateValue;
+	                fileCount = minDateValue + 1;
 					break;
 
 				default:

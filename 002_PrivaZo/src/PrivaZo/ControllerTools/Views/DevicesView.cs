@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Windows.Threading;
 using PrivaZo.ControllerTools.Communication;
 using PrivaZo.ControllerTools.Models;
 using NLog;
@@ -266,11 +265,10 @@ namespace PrivaZo.ControllerTools.Views {
       }
 
       /// <summary>
-      /// This queues the action on the dispatcher of the calling thread, not necessarily the UI
-      /// thread, and returns without waiting.
+      /// This queues the action on the control's own UI thread and returns without waiting.
       /// </summary>
       public void Invoke(Action action) {
-         Dispatcher.CurrentDispatcher.BeginInvoke(action);
+         BeginInvoke(action);
       }
 
       private void reprogramDeviceButton_Click(object sender, EventArgs e) {
