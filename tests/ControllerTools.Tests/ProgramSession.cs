@@ -6,7 +6,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using PrivaZo.ControllerTools.Common.Parameters;
 using PrivaZo.ControllerTools.Services;
+using Unity;
 
 namespace ControllerTools.Tests
 {
@@ -178,6 +180,82 @@ namespace ControllerTools.Tests
                 }
             }));
             Thread.Sleep(300);
+        }
+
+        /// <summary>
+        /// Sets a string member (path as for Read) on the control's thread.
+        /// </summary>
+        public void Write(string type, string path, string text)
+        {
+            var control = Find(type);
+            control.Invoke(new Action(() =>
+            {
+                object target = control;
+                var members = path.Split('.');
+                for (var i = 0; i < members.Length - 1; i++)
+                {
+                    target = Member(target, members[i]);
+                }
+                var last = members[members.Length - 1];
+                var field = target.GetType().GetField(last, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    field.SetValue(target, text);
+                }
+                else
+                {
+                    target.GetType().GetProperty(last).SetValue(target, text, null);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Calls one of the view's public methods without arguments on its thread.
+        /// </summary>
+        public void Call(string type, string method)
+        {
+            var control = Find(type);
+            control.Invoke(new Action(() => control.GetType().GetMethod(method).Invoke(control, null)));
+        }
+
+        private static object Member(object target, string name)
+        {
+            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return field != null ? field.GetValue(target) : target.GetType().GetProperty(name).GetValue(target, null);
+        }
+
+        /// <summary>
+        /// Raises one of the view's events, as its own controls do, without waiting (the handler
+        /// may open a modal dialog).
+        /// </summary>
+        public void Raise(string type, string eventName)
+        {
+            var control = Find(type);
+            FieldInfo field = null;
+            for (var t = control.GetType(); field == null && t != null; t = t.BaseType)
+            {
+                field = t.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
+            }
+            var handler = (Delegate)field.GetValue(control);
+            var args = Activator.CreateInstance(handler.GetType().GetMethod("Invoke").GetParameters()[1].ParameterType);
+            control.BeginInvoke(new Action(() => handler.DynamicInvoke(control, args)));
+            Thread.Sleep(300);
+        }
+
+        /// <summary>
+        /// Edits a parameter as its editor does: the value, and Include.
+        /// </summary>
+        public bool EditParameter(uint id, string value)
+        {
+            var parameter = PrivaZo.ControllerTools.Program.UnityContainer.Resolve<IParameterStoreService>().Get(id);
+            parameter.Include = true;
+            return parameter.SetValue(value);
+        }
+
+        public string ParameterValue(uint id)
+        {
+            var parameter = PrivaZo.ControllerTools.Program.UnityContainer.Resolve<IParameterStoreService>().Get(id);
+            return parameter.ValueError ? null : parameter.GetValueString();
         }
 
         public string[] TabNames()

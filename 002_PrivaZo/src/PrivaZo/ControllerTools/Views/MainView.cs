@@ -453,6 +453,8 @@ namespace PrivaZo.ControllerTools.Views
 				parametersTabPage.Resize += parametersTabPage_Resize;
 
 				parameterPageTab.Controls.Add(parameterView);
+				// The page may already have its final size, so the view is sized to it once here.
+				parametersTabPage_Resize(parametersTabPage, EventArgs.Empty);
 			}
 
 			if (Model.EnableDateTime)

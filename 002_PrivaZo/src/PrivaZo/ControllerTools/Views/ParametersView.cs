@@ -43,6 +43,7 @@ namespace PrivaZo.ControllerTools.Views
 
         public EditParametersView()
         {
+            InitializeComponent();
             BorderStyle = BorderStyle.FixedSingle;
 
             Resize += ParametersEditorView_Resize;
