@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -198,13 +199,16 @@ namespace ControllerTools.Tests
                 }
                 var last = members[members.Length - 1];
                 var field = target.GetType().GetField(last, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var property = target.GetType().GetProperty(last);
+                var memberType = field != null ? field.FieldType : property.PropertyType;
+                var value = Convert.ChangeType(text, Nullable.GetUnderlyingType(memberType) ?? memberType, CultureInfo.InvariantCulture);
                 if (field != null)
                 {
-                    field.SetValue(target, text);
+                    field.SetValue(target, value);
                 }
                 else
                 {
-                    target.GetType().GetProperty(last).SetValue(target, text, null);
+                    property.SetValue(target, value, null);
                 }
             }));
         }

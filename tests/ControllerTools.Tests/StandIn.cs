@@ -20,6 +20,13 @@ namespace ControllerTools.Tests
     {
         private static int _next = new Random().Next(2, 200);
 
+        static StandIn()
+        {
+            // The USB path (the FTDI stand-in) finds no adapter unless a test points it at its
+            // stand-in, whatever else listens on this machine.
+            Environment.SetEnvironmentVariable("FTDI_STANDIN_ADDRESS", "127.0.0.1:1");
+        }
+
         public StandIn()
         {
             Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid())).FullName;
