@@ -232,7 +232,16 @@ namespace ControllerTools.Tests
         /// Raises one of the view's events, as its own controls do, without waiting (the handler
         /// may open a modal dialog).
         /// </summary>
-        public void Raise(string type, string eventName)
+        public void Raise(string type, string eventName, params string[] assignments)
+        {
+            RaiseWith(type, eventName, null, assignments);
+        }
+
+        /// <summary>
+        /// Raises the event with arguments of the program's type argsType, its properties set
+        /// from "Name=value" assignments.
+        /// </summary>
+        public void RaiseWith(string type, string eventName, string argsType, params string[] assignments)
         {
             var control = Find(type);
             FieldInfo field = null;
@@ -241,7 +250,15 @@ namespace ControllerTools.Tests
                 field = t.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
             }
             var handler = (Delegate)field.GetValue(control);
-            var args = Activator.CreateInstance(handler.GetType().GetMethod("Invoke").GetParameters()[1].ParameterType);
+            var args = Activator.CreateInstance(argsType != null
+                ? typeof(PrivaZo.ControllerTools.Program).Assembly.GetType(argsType)
+                : handler.GetType().GetMethod("Invoke").GetParameters()[1].ParameterType);
+            foreach (var assignment in assignments)
+            {
+                var property = args.GetType().GetProperty(assignment.Substring(0, assignment.IndexOf('=')));
+                var text = assignment.Substring(assignment.IndexOf('=') + 1);
+                property.SetValue(args, Convert.ChangeType(text, property.PropertyType, CultureInfo.InvariantCulture), null);
+            }
             control.BeginInvoke(new Action(() => handler.DynamicInvoke(control, args)));
             Thread.Sleep(300);
         }

@@ -342,10 +342,9 @@ namespace PrivaZo.ControllerTools.Presenters
                         mon = (int)(fileInfo.Date >> 5) & 15;
                         day = (int)fileInfo.Date & 31;
                         hour = fileInfo.Time >> 11;
-                        min = fileInfo.Time >> 5 & 31;
-                        // The mask of 15 keeps only 4 of the 5 seconds bits. Out-of-range fields
-                        // make the DateTime constructor throw.
-                        sec = (int)(fileInfo.Time & 15) << 1;
+                        min = fileInfo.Time >> 5 & 63;
+                        // Out-of-range fields make the DateTime constructor throw.
+                        sec = (int)(fileInfo.Time & 31) << 1;
                         
                         model.Created = new DateTime(year, mon, day, hour, min, sec);
                     }
