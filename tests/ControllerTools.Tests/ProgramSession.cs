@@ -170,6 +170,11 @@ namespace ControllerTools.Tests
                 {
                     ((CheckBox)control).Checked = true;
                 }
+                else if (action.StartsWith("node:"))
+                {
+                    var tree = (TreeView)control;
+                    tree.SelectedNode = tree.Nodes[int.Parse(action.Substring("node:".Length))];
+                }
                 else if (action.StartsWith("row:"))
                 {
                     var grid = (DataGridView)control;
@@ -277,6 +282,21 @@ namespace ControllerTools.Tests
         {
             var parameter = PrivaZo.ControllerTools.Program.UnityContainer.Resolve<IParameterStoreService>().Get(id);
             return parameter.ValueError ? null : parameter.GetValueString();
+        }
+
+        /// <summary>
+        /// The live data page's points as shown: "id=text".
+        /// </summary>
+        public string[] LiveValues()
+        {
+            var view = Find("LiveDataView");
+            string[] values = null;
+            view.Invoke(new Action(() =>
+            {
+                var model = (PrivaZo.ControllerTools.Models.LiveDataPagesModel)Member(view, "Model");
+                values = model.CurrentPageResults.OrderBy(r => r.Key).Select(r => r.Key + "=" + r.Value.FormatForDisplay()).ToArray();
+            }));
+            return values;
         }
 
         public string[] TabNames()
