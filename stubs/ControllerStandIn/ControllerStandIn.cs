@@ -54,6 +54,7 @@ namespace ControllerStandIn
         private readonly object _lock = new object();
         private readonly Dictionary<ushort, byte[]> _parameters = new Dictionary<ushort, byte[]>();
         private readonly SortedDictionary<uint, byte> _image = new SortedDictionary<uint, byte>();
+        private readonly List<Session> _sessions = new List<Session>();
         private DateTime? _clockSet;
         private DateTime _clockSetAt;
         private TcpListener _listener;
@@ -89,8 +90,19 @@ namespace ControllerStandIn
             {
                 while (true)
                 {
-                    var client = _listener.AcceptTcpClient();
-                    new Thread(() => new Session(this, client).Run()) { IsBackground = true }.Start();
+                    var session = new Session(this, _listener.AcceptTcpClient());
+                    lock (_sessions)
+                    {
+                        _sessions.Add(session);
+                    }
+                    new Thread(() =>
+                    {
+                        session.Run();
+                        lock (_sessions)
+                        {
+                            _sessions.Remove(session);
+                        }
+                    }) { IsBackground = true }.Start();
                 }
             }
             catch (SocketException)
@@ -99,6 +111,27 @@ namespace ControllerStandIn
             }
             catch (ObjectDisposedException)
             {
+            }
+        }
+
+        /// <summary>
+        /// A debug message goes out on every connection, as the controller's debug output reaches
+        /// every attached link.
+        /// </summary>
+        public void Debug(IEnumerable<string> messages)
+        {
+            List<Session> sessions;
+            lock (_sessions)
+            {
+                sessions = _sessions.ToList();
+            }
+
+            foreach (var message in messages)
+            {
+                foreach (var session in sessions)
+                {
+                    session.Reply(PacketType.DebugMessage, Encoding.ASCII.GetBytes(message));
+                }
             }
         }
 
@@ -328,7 +361,7 @@ namespace ControllerStandIn
             }
         }
 
-        private void Reply(byte type, byte[] payload)
+        public void Reply(byte type, byte[] payload)
         {
             var packet = new Packet(type);
             packet.InitializeHeader(Controller.Address);
@@ -336,17 +369,16 @@ namespace ControllerStandIn
             packet.UpdateLength();
             PacketCrc.ApplyCrc(packet);
             var bytes = packet.GetCompletePortion();
-            lock (_stream)
+            try
             {
-                _stream.Write(bytes.Array, bytes.Offset, bytes.Count);
+                lock (_stream)
+                {
+                    _stream.Write(bytes.Array, bytes.Offset, bytes.Count);
+                }
             }
-        }
-
-        private void Debug(IEnumerable<string> messages)
-        {
-            foreach (var message in messages)
+            catch (IOException)
             {
-                Reply(PacketType.DebugMessage, Encoding.ASCII.GetBytes(message));
+                // The connection has gone; its reader ends the session.
             }
         }
 
@@ -420,7 +452,7 @@ namespace ControllerStandIn
                     break;
             }
 
-            Debug(done);
+            _controller.Debug(done);
         }
 
         #region Files

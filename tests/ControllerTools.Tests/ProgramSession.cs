@@ -285,6 +285,25 @@ namespace ControllerTools.Tests
         }
 
         /// <summary>
+        /// A property of each item of a collection (path as for Read), as text.
+        /// </summary>
+        public string[] Items(string type, string path, string property)
+        {
+            var control = Find(type);
+            string[] items = null;
+            control.Invoke(new Action(() =>
+            {
+                object value = control;
+                foreach (var member in path.Split('.'))
+                {
+                    value = Member(value, member);
+                }
+                items = ((IEnumerable)value).Cast<object>().Select(i => Convert.ToString(Member(i, property), CultureInfo.InvariantCulture)).ToArray();
+            }));
+            return items;
+        }
+
+        /// <summary>
         /// The live data page's points as shown: "id=text".
         /// </summary>
         public string[] LiveValues()
