@@ -5,6 +5,9 @@
 // real folder as its file system, and the image received by reprogramming.
 //
 //   mono ControllerStandIn.exe [--address 127.0.0.1] [--port N] [--files DIR] [--serial S] [--name NAME]
+//                              [--sample-logs N]
+// --sample-logs writes N data logs (LOG0001.dl ...) into the folder first, one a day up to today,
+// made with the program's own data-log classes: records of a two-byte length and a DataLogEntry.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,6 +37,10 @@ namespace ControllerStandIn
                 options.TryGetValue("files", out value) ? value : Directory.GetCurrentDirectory(),
                 options.TryGetValue("serial", out value) ? value : "SI-000001",
                 options.TryGetValue("name", out value) ? value : "StandIn");
+            if (options.TryGetValue("sample-logs", out value))
+            {
+                controller.WriteSampleLogs(int.Parse(value, CultureInfo.InvariantCulture));
+            }
             var port = options.TryGetValue("port", out value) ? int.Parse(value, CultureInfo.InvariantCulture) : 2000;
             var address = IPAddress.Parse(options.TryGetValue("address", out value) ? value : "127.0.0.1");
             controller.Listen(address, port);
@@ -139,6 +146,42 @@ namespace ControllerStandIn
         {
             Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + string.Format(CultureInfo.InvariantCulture, format, args));
         }
+
+        #region Data logs
+
+        /// <summary>
+        /// Writes count logs, the last one dated today, each with a record a minute for an hour
+        /// of the temperature (5) and the setpoint (1).
+        /// </summary>
+        public void WriteSampleLogs(int count)
+        {
+            for (var n = 0; n < count; n++)
+            {
+                var day = DateTime.Today.AddDays(n - count + 1).AddHours(8);
+                var path = Path.Combine(Folder, string.Format(CultureInfo.InvariantCulture, "LOG{0:D4}.dl", n + 1));
+                using (var log = File.Create(path))
+                {
+                    for (var minute = 0; minute < 60; minute++)
+                    {
+                        var time = day.AddMinutes(minute);
+                        var entry = new datalogging.DataLogEntry
+                        {
+                            date = (uint)((time.Year << 9) | ((time.Month - 1) << 5) | time.Day),
+                            time = (uint)time.TimeOfDay.TotalMilliseconds
+                        };
+                        entry.parameters.Add(new datalogging.ParameterEntry { paramID = 5, s32_value = 180 + (n * 7 + minute) % 60 });
+                        entry.parameters.Add(new datalogging.ParameterEntry { paramID = 1, u32_value = 250 });
+                        var record = new MemoryStream();
+                        ProtoBuf.Serializer.Serialize(record, entry);
+                        log.Write(BitConverter.GetBytes((ushort)record.Length), 0, 2);
+                        record.WriteTo(log);
+                    }
+                }
+                File.SetLastWriteTime(path, day.AddHours(1));
+            }
+        }
+
+        #endregion
 
         #region Device information
 
