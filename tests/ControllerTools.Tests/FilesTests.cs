@@ -47,8 +47,18 @@ namespace ControllerTools.Tests
 
             var copy = Path.Combine(session.Folder, "copy.bin");
             session.RaiseWith("FileOperationsView", "FileDownloadRequested", "PrivaZo.ControllerTools.Presenters.FileDownloadEventArgs", "FilePathOnDevice=log.bin", "FilePathOnHost=" + copy, "FileSize=4000");
-            Assert.True(StandIn.WaitFor(() => File.Exists(copy) && new FileInfo(copy).Length == content.Length));
-            Assert.Equal(content, File.ReadAllBytes(copy));
+            Assert.True(StandIn.WaitFor(() =>
+            {
+                try
+                {
+                    return File.ReadAllBytes(copy).SequenceEqual(content);
+                }
+                catch (IOException)
+                {
+                    // Not written yet, or still open for writing.
+                    return false;
+                }
+            }));
 
             session.RaiseWith("FileOperationsView", "FileRemoveRequested", "PrivaZo.ControllerTools.Presenters.FileRemoveEventArgs", "FilePath=log.bin");
             Assert.True(StandIn.WaitFor(() => !Listed(session).Contains("log.bin")));

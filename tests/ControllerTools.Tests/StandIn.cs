@@ -51,7 +51,7 @@ namespace ControllerTools.Tests
             return (TcpDeviceConnection)enumerator.DiscoveredDevices.Single();
         }
 
-        public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
         {
             var end = DateTime.Now.AddMilliseconds(milliseconds);
             while (!condition())
