@@ -47,8 +47,7 @@ namespace ControllerTools.Tests
             Assert.True(session.WaitFor("MainView", "Model.Title"));
             Assert.True(StandIn.WaitFor(() => session.Read("MainView", "statusBarConnectionPanel.Text") == "Connected to Bench (0)", 20000));
             session.Act("MainView", "pagesTabControl", "select:1");
-            StandIn.WaitFor(() => session.ParameterValue(1) != null);
-            Assert.Equal("25.5 C", session.ParameterValue(1));
+            Assert.True(StandIn.WaitFor(() => session.ParameterValue(1) == "25.5 C"));
             return session;
         }
 
