@@ -21,7 +21,6 @@ namespace FTD2XX_NET
         public class FT_DEVICE_INFO_NODE
         {
             public string SerialNumber;
-            public string Description;
         }
 
         private TcpClient _client;
@@ -76,7 +75,7 @@ namespace FTD2XX_NET
                 return FT_STATUS.FT_DEVICE_NOT_FOUND;
             }
 
-            devicelist[0] = new FT_DEVICE_INFO_NODE { SerialNumber = SerialNumberOf(endpoint), Description = endpoint.ToString() };
+            devicelist[0] = new FT_DEVICE_INFO_NODE { SerialNumber = SerialNumberOf(endpoint) };
             return FT_STATUS.FT_OK;
         }
 

@@ -165,24 +165,18 @@ namespace WinFormsMvp.Messaging
 {
     public class GenericMessage<T>
     {
-        public GenericMessage(T content) : this(null, null, content)
+        public GenericMessage(T content)
         {
-        }
-
-        public GenericMessage(object sender, T content) : this(sender, null, content)
-        {
-        }
-
-        public GenericMessage(object sender, object target, T content)
-        {
-            Sender = sender;
-            Target = target;
             Content = content;
         }
 
-        public object Sender { get; private set; }
+        public GenericMessage(object sender, T content) : this(content)
+        {
+        }
 
-        public object Target { get; private set; }
+        public GenericMessage(object sender, object target, T content) : this(content)
+        {
+        }
 
         public T Content { get; private set; }
     }

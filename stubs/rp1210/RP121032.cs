@@ -28,7 +28,6 @@ namespace rp1210
         public short DestinationAddress;
         public ushort dataLength;
         public byte[] data;
-        public uint TimeStamp;
     }
 
     public class DriverInfo
@@ -96,13 +95,12 @@ namespace rp1210
         }
 
         /// <summary>
-        /// A received message: a 4-byte time stamp (high byte first), then the sent layout.
+        /// A received message: a 4-byte time stamp, then the sent layout.
         /// </summary>
         public static J1939Message DecodeJ1939Message(byte[] received)
         {
             var message = new J1939Message
             {
-                TimeStamp = (uint)((received[0] << 24) | (received[1] << 16) | (received[2] << 8) | received[3]),
                 PGN = (ushort)(received[4] | (received[5] << 8)),
                 Priority = (byte)(received[7] & 0x07),
                 SourceAddress = received[8],
