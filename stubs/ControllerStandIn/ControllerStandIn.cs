@@ -86,9 +86,16 @@ namespace ControllerStandIn
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// Stops listening and drops every connection, as a controller switched off does.
+        /// </summary>
         public void Stop()
         {
             _listener.Stop();
+            lock (_sessions)
+            {
+                _sessions.ForEach(session => session.Close());
+            }
         }
 
         private void Accept()
@@ -402,6 +409,11 @@ namespace ControllerStandIn
                 CloseFile();
                 _client.Close();
             }
+        }
+
+        public void Close()
+        {
+            _client.Close();
         }
 
         public void Reply(byte type, byte[] payload)

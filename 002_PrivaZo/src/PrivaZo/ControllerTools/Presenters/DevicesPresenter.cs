@@ -218,8 +218,8 @@ namespace PrivaZo.ControllerTools.Presenters
       if (CurrentOperation.SetOperation(ToolsOperations.Reprogramming)) {
         string initialDirectory = _settingsStorage.GetConfigurationLastReprogrammingPath();
         string fileName = View.GetReprogrammingFile(initialDirectory);
-        // Cancelling the file dialog or choosing a missing file releases the operation without
-        // starting anything.
+        // Cancelling the file dialog or choosing a missing file releases the operation and
+        // resumes polling, as completion does, without starting anything.
         if (System.IO.File.Exists(fileName)) {
           _settingsStorage.SetConfigurationLastReprogrammingPath(System.IO.Path.GetDirectoryName(fileName));
           var connection = e.RequestedTarget.Connection;
@@ -238,10 +238,12 @@ namespace PrivaZo.ControllerTools.Presenters
           }
           else {
             CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+            PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
           }
         }
         else {
           CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+          PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
         }
       }
       else {

@@ -52,7 +52,9 @@ namespace PrivaZo.ControllerTools.Views {
                // device, so if the list reorders a different device ends up selected.
                int selectionIndex = devicesDataGridView.SelectedRows.Count > 0 ? devicesDataGridView.SelectedRows[0].Index : -1;
 
-               dataSource.ResetBindings(true);
+               // Only the list changed, not the item type: a metadata reset first would rebuild
+               // the rows while the currency manager still points past the end of a shorter list.
+               dataSource.ResetBindings(false);
 
                devicesDataGridView.ClearSelection();
                // The bounds check covers a list that shrank during the refresh, for example a
