@@ -73,6 +73,8 @@ namespace ControllerTools.Tests
 
             var recent = DownloadTo(session, Path.Combine(session.Folder, "recent.csv"), "Mode=mostRecent", "FileCount=1");
             Assert.Equal(new[] { "Date,Time,Temperature,Setpoint", DataLogTests.Row(_day.AddDays(2), 202), DataLogTests.Row(_day.AddDays(2).AddSeconds(1), 212) }, recent);
+            // More than there are takes them all.
+            Assert.Equal(7, DownloadTo(session, Path.Combine(session.Folder, "beyond.csv"), "Mode=mostRecent", "FileCount=9").Length);
 
             // The range starts at the second day's log, which must be taken too.
             var range = DownloadTo(session, Path.Combine(session.Folder, "range.csv"), "Mode=dateRange",
@@ -80,6 +82,20 @@ namespace ControllerTools.Tests
             Assert.Equal(5, range.Length);
             Assert.Contains(DataLogTests.Row(_day.AddDays(1), 201), range);
             Assert.DoesNotContain(DataLogTests.Row(_day, 200), range);
+            session.Close("MainView");
+        }
+
+        [Fact]
+        public void DateRangeEraseRemovesTheLogsOfThatRange()
+        {
+            var session = StartOnDataLoggingTab();
+
+            session.RaiseWith("DataLoggingView", "LogErase", "PrivaZo.ControllerTools.Presenters.LogEraseEventArgs", "Mode=dateRange",
+                "DateFrom=" + _day.AddDays(1).ToString("s"), "DateTo=" + _day.AddDays(2).ToString("s"));
+            Assert.True(session.WaitFor("MessageBoxForm"));
+            session.Close("MessageBoxForm");
+            Assert.Equal(new[] { "LOG0.dl" }, Directory.GetFiles(_standIn.Folder, "*.dl").Select(Path.GetFileName));
+            Assert.True(StandIn.WaitFor(() => session.Read("DataLoggingView", "availableLogsTextBox.Text") == "1"));
             session.Close("MainView");
         }
     }

@@ -44,8 +44,8 @@ namespace PrivaZo.ControllerTools.Presenters
 
 	    private void ViewOnErase(object sender, EventArgs eventArgs)
 	    {
-	        // Any mode other than "allLogs" or "onlyDownloaded", including "dateRange", leaves the
-	        // count at zero and so erases nothing, but the message box and list refresh still run.
+	        // Any mode not listed below leaves the count at zero and so erases nothing, but the
+	        // message box and list refresh still run.
 	        string methodToUse = (eventArgs as LogEraseEventArgs).Mode;
 
 	        int numberOfFilesToErase = 0;
@@ -63,6 +63,11 @@ namespace PrivaZo.ControllerTools.Presenters
 	                filesToErase = View.Model.DownloadedLogFiles;
 	                break;
                 case "dateRange":
+	                int first;
+	                int end;
+	                SelectDateRange((eventArgs as LogEraseEventArgs).DateFrom, (eventArgs as LogEraseEventArgs).DateTo, out first, out end);
+	                filesToErase = View.Model.LogFiles.Skip(first).Take(end - first).ToList();
+	                numberOfFilesToErase = filesToErase.Count;
 	                break;
 	            default:
 	                break;
@@ -115,53 +120,13 @@ namespace PrivaZo.ControllerTools.Presenters
 					break;
 
 				case "mostRecent":
-					fileCount = (eventArgs as LogDownloadEventArgs).FileCount;
+					// At most the logs there are.
+					fileCount = Math.Min((eventArgs as LogDownloadEventArgs).FileCount, View.Model.LogFiles.Count);
 
 					break;
 
                 case "dateRange":
-	                DateTime dateTo = (eventArgs as LogDownloadEventArgs).DateTo;
-	                DateTime dateFrom = (eventArgs as LogDownloadEventArgs).DateFrom;
-	                fileCount = View.Model.LogFiles.Count;
-
-	                // Picks the index whose Created time is nearest to dateFrom. LogFiles is
-	                // sorted newest first, so this index is usually the higher one and becomes the
-	                // last index of the loop below.
-	                long diff = Int64.MaxValue;
-	                int minDateValue = Int32.MaxValue;
-
-	                for (int k = 0; k < fileCount; ++k)
-	                {
-	                    // Created.Value throws if a listed file carries no date and time, because
-	                    // DirectoryListCompleted leaves Created unset when either field is zero.
-	                    DateTime fileTime = View.Model.LogFiles.ElementAt(k).Created.Value;
-
-	                    if (Math.Abs(dateFrom.Ticks - fileTime.Ticks) < diff)
-	                    {
-	                        diff = Math.Abs(dateFrom.Ticks - fileTime.Ticks);
-	                        minDateValue = k;
-	                    }
-	                }
-
-	                diff = Int64.MaxValue;
-	                int maxDateValue = Int32.MaxValue;
-
-	                for (int j = 0; j < fileCount; j++)
-	                {
-	                    DateTime fileTime = View.Model.LogFiles.ElementAt(j).Created.Value;
-
-	                    if (Math.Abs(dateTo.Ticks - fileTime.Ticks) < diff)
-	                    {
-	                        diff = Math.Abs(dateTo.Ticks - fileTime.Ticks);
-	                        maxDateValue = j;
-	                    }
-	                }
-
-                    // The file nearest dateTo is the start index and the file nearest dateFrom
-                    // the last. For example, with the files nearest dateTo at index 2 and dateFrom
-                    // at index 5, indexes 2, 3, 4 and 5 are downloaded.
-                    minDateCount = maxDateValue;
-	                fileCount = minDateValue + 1;
+	                SelectDateRange((eventArgs as LogDownloadEventArgs).DateFrom, (eventArgs as LogDownloadEventArgs).DateTo, out minDateCount, out fileCount);
 					break;
 
 				default:
@@ -246,6 +211,53 @@ namespace PrivaZo.ControllerTools.Presenters
 			UpdateLogList();
 		}
 
+		/// <summary>
+		/// The logs of a date range as indexes into LogFiles: from first up to, not including,
+		/// end. Both the Date Range download and the Date Range erase take their logs from here.
+		/// </summary>
+		private void SelectDateRange(DateTime dateFrom, DateTime dateTo, out int first, out int end)
+		{
+			int fileCount = View.Model.LogFiles.Count;
+
+			// Picks the index whose Created time is nearest to dateFrom. LogFiles is
+			// sorted newest first, so this index is usually the higher one and becomes the
+			// last index of the range.
+			long diff = Int64.MaxValue;
+			int minDateValue = Int32.MaxValue;
+
+			for (int k = 0; k < fileCount; ++k)
+			{
+				// Created.Value throws if a listed file carries no date and time, because
+				// DirectoryListCompleted leaves Created unset when either field is zero.
+				DateTime fileTime = View.Model.LogFiles.ElementAt(k).Created.Value;
+
+				if (Math.Abs(dateFrom.Ticks - fileTime.Ticks) < diff)
+				{
+					diff = Math.Abs(dateFrom.Ticks - fileTime.Ticks);
+					minDateValue = k;
+				}
+			}
+
+			diff = Int64.MaxValue;
+			int maxDateValue = Int32.MaxValue;
+
+			for (int j = 0; j < fileCount; j++)
+			{
+				DateTime fileTime = View.Model.LogFiles.ElementAt(j).Created.Value;
+
+				if (Math.Abs(dateTo.Ticks - fileTime.Ticks) < diff)
+				{
+					diff = Math.Abs(dateTo.Ticks - fileTime.Ticks);
+					maxDateValue = j;
+				}
+			}
+
+			// The file nearest dateTo is the start index and the file nearest dateFrom
+			// the last. For example, with the files nearest dateTo at index 2 and dateFrom
+			// at index 5, indexes 2, 3, 4 and 5 are taken.
+			first = maxDateValue;
+			end = minDateValue + 1;
+		}
 
 		private void ViewOnLoad(object sender, EventArgs eventArgs)
 		{

@@ -240,6 +240,8 @@ namespace PrivaZo.ControllerTools.Views
             else if (dateRangeEraseCheckBox.Checked)
             {
                 eraseInfo.Mode = @"dateRange";
+                eraseInfo.DateFrom = eraseDateTimePickerFrom.Value;
+                eraseInfo.DateTo = eraseDateTimePickerTo.Value;
             }
             else
             {

@@ -27,7 +27,7 @@ namespace PrivaZo.ControllerTools.Views
             // 
             // controllerDateTimePicker
             // 
-            this.controllerDateTimePicker.CustomFormat = "dd MMM yyyy hh:mm:ss";
+            this.controllerDateTimePicker.CustomFormat = "dd MMM yyyy HH:mm:ss";
             this.controllerDateTimePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             this.controllerDateTimePicker.Location = new System.Drawing.Point(34, 96);
             this.controllerDateTimePicker.MinDate = new System.DateTime(2000, 1, 1, 0, 0, 0, 0);

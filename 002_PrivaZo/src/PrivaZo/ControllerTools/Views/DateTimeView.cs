@@ -98,7 +98,7 @@ namespace PrivaZo.ControllerTools.Views
                 case SystemDateTimeModel.DeviceDateTimeStatus.Completed:
                 {
                     if (Model.DeviceTime.HasValue)
-                        currentTimeTextBox.Text = Model.DeviceTime.Value.ToString("dd MMM yyyy hh:mm:ss");
+                        currentTimeTextBox.Text = Model.DeviceTime.Value.ToString("dd MMM yyyy HH:mm:ss");
                     else
                         currentTimeTextBox.Text = string.Empty;
 

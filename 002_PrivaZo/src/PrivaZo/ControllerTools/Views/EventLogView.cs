@@ -31,7 +31,7 @@ namespace PrivaZo.ControllerTools.Views
                 DefaultCellStyle = new DataGridViewCellStyle
                 {
                     Alignment = DataGridViewContentAlignment.MiddleCenter,
-                    Format = "hh:mm:ss.fff"
+                    Format = "HH:mm:ss.fff"
                 }
             });
             messagesGridView.Columns.Add(new DataGridViewTextBoxColumn
