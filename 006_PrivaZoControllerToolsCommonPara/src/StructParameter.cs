@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PrivaZo.ControllerTools.Common.Parameters
 {
@@ -10,7 +11,6 @@ namespace PrivaZo.ControllerTools.Common.Parameters
     class StructParameter : ControllerParameter
     {
         private readonly object _lock = new object();
-        protected byte[] _bytes;
 
         public List<ControllerParameter> Elements
         {
@@ -54,16 +54,11 @@ namespace PrivaZo.ControllerTools.Common.Parameters
                 {
                     lock (_lock)
                     {
-                        var bt = new List<byte>();
-                        //loop through all values, setting the associated element to the value, then aggregate the resulting bytes.
+                        //loop through all values, setting the associated element to the value.
                         for (int i = 0; i<v.Count; i++)
                         {
                             Elements[i].Value = v[i];
-                            bt.AddRange(Elements[i].GetBytes());
                         }
-                        // The cached bytes are rebuilt only here, so Update and RestoreBytes do
-                        // not change what GetBytes returns.
-                        _bytes = bt.ToArray();
                     }
                 }
                 else
@@ -78,20 +73,20 @@ namespace PrivaZo.ControllerTools.Common.Parameters
             if (bytes == null) throw new ArgumentNullException("bytes");
             for (int i = 0; i < Elements.Count; i++)
             {
-                // Each child reads from the running count, so children are laid out back to back.
-                // Once the buffer is used up, the remaining children are skipped.
-                if (count < bytes.Length)
-                    count += Elements[i].Update(bytes, count);
+                // Each child reads on from where the previous one ended, so children are laid out
+                // back to back from the offset. Once the buffer is used up, the remaining children
+                // are skipped.
+                if (offset + count < bytes.Length)
+                    count += Elements[i].Update(bytes, offset + count);
             }
-            // The offset argument is never used; reading always starts at index 0.
             return count;
         }
 
         public override byte[] GetBytes()
         {
-            // Returns null until Value has been set.
+            // The elements' bytes back to back, in element order.
             lock(_lock)
-                return _bytes;
+                return Elements.SelectMany(e => e.GetBytes()).ToArray();
         }
 
         public override void RestoreBytes(byte[] bytes)
@@ -101,22 +96,38 @@ namespace PrivaZo.ControllerTools.Common.Parameters
 
         public override bool SetValue(string newValue)
         {
-            lock (_lock)
-            {
-
-            }
-
-            return false;
+            return SetElements(newValue, (element, text) => element.SetValue(text));
         }
 
+        /// <summary>
+        /// The elements' export values, tab delimited, in element order.
+        /// </summary>
         public override string ExportValue()
         {
-            return "";
+            return string.Join("\t", Elements.Select(e => e.ExportValue()));
         }
 
         public override bool ImportValue(string importText)
         {
-            return false;
+            return SetElements(importText, (element, text) => element.ImportValue(text));
+        }
+
+        /// <summary>
+        /// Hands each tab delimited field to its element; the text must hold one field per element.
+        /// </summary>
+        private bool SetElements(string text, Func<ControllerParameter, string, bool> setElement)
+        {
+            var fields = (text ?? string.Empty).Split('\t');
+            if (fields.Length != Elements.Count)
+                return false;
+
+            lock (_lock)
+            {
+                var result = true;
+                for (int i = 0; i < fields.Length; i++)
+                    result &= setElement(Elements[i], fields[i]);
+                return result;
+            }
         }
     }
 }

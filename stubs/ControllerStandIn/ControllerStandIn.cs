@@ -5,7 +5,9 @@
 // real folder as its file system, and the image received by reprogramming.
 //
 //   mono ControllerStandIn.exe [--address 127.0.0.1] [--port N] [--files DIR] [--serial S] [--name NAME]
-//                              [--sample-logs N]
+//                              [--configuration FILE] [--sample-logs N]
+// --configuration reads a configuration (*.jcf) with the program's own parser; the stand-in then
+// holds a value for each parameter it defines, as the program's parameter classes start it.
 // --sample-logs writes N data logs (LOG0001.dl ...) into the folder first, one a day up to today,
 // made with the program's own data-log classes: records of a two-byte length and a DataLogEntry.
 using System;
@@ -17,7 +19,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using PrivaZo.ControllerTools.Common.Configuration;
 using PrivaZo.ControllerTools.Common.Device;
+using PrivaZo.ControllerTools.Common.Parameters;
 using PrivaZo.ControllerTools.FileOperations;
 
 namespace ControllerStandIn
@@ -37,6 +41,10 @@ namespace ControllerStandIn
                 options.TryGetValue("files", out value) ? value : Directory.GetCurrentDirectory(),
                 options.TryGetValue("serial", out value) ? value : "SI-000001",
                 options.TryGetValue("name", out value) ? value : "StandIn");
+            if (options.TryGetValue("configuration", out value))
+            {
+                controller.LoadConfiguration(value);
+            }
             if (options.TryGetValue("sample-logs", out value))
             {
                 controller.WriteSampleLogs(int.Parse(value, CultureInfo.InvariantCulture));
@@ -152,6 +160,25 @@ namespace ControllerStandIn
         public static void Log(string format, params object[] args)
         {
             Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + string.Format(CultureInfo.InvariantCulture, format, args));
+        }
+
+        /// <summary>
+        /// Holds a value for every parameter the configuration defines, read-only ones included:
+        /// the value the program's own parameter classes start with (a string starts empty).
+        /// </summary>
+        public void LoadConfiguration(string file)
+        {
+            var parser = new XmlConfigurationParser();
+            parser.Parse(file);
+            var store = new StandardParameterStore();
+            store.Register(parser.ParsedConfiguration.Parameters);
+            lock (_lock)
+            {
+                foreach (var parameter in store.GetAll())
+                {
+                    _parameters[(ushort)parameter.Descriptor.Id] = parameter.Value == null ? new byte[0] : parameter.GetBytes();
+                }
+            }
         }
 
         #region Data logs

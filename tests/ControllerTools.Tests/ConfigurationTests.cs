@@ -33,7 +33,7 @@ namespace ControllerTools.Tests
             var root = configuration.Parameters.Single();
             Assert.Equal(new[] { "Settings", "Status" }, root.Categories.Select(c => c.Name));
             Assert.IsType<EnumerationParameterDescriptor>(root.Categories[0].Parameters.Single(p => p.Id == 3));
-            Assert.Equal("Remote", root.Categories[1].Parameters.Single(p => p.Id == 7).TargetDevice);
+            Assert.Equal("StandIn", root.Categories[1].Parameters.Single(p => p.Id == 7).TargetDevice);
             Assert.False(root.Categories[1].Parameters.Single(p => p.Id == 6).IncludeInList);
 
             Assert.Equal(new[] { "Overview", "Settings" }, service.GetDataPagesList().Select(p => p.Title));

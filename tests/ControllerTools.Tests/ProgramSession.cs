@@ -146,7 +146,7 @@ namespace ControllerTools.Tests
 
         /// <summary>
         /// Runs an action on a control of the form, by field name, without waiting (it may open a
-        /// modal dialog): "click", "check", or "select:N".
+        /// modal dialog): "click", "check", "node:N/N", "row:N" or "select:N".
         /// </summary>
         public void Act(string formType, string field, string action)
         {
@@ -172,8 +172,15 @@ namespace ControllerTools.Tests
                 }
                 else if (action.StartsWith("node:"))
                 {
-                    var tree = (TreeView)control;
-                    tree.SelectedNode = tree.Nodes[int.Parse(action.Substring("node:".Length))];
+                    // A path of indexes from the root, e.g. "node:0/1".
+                    var nodes = ((TreeView)control).Nodes;
+                    TreeNode node = null;
+                    foreach (var index in action.Substring("node:".Length).Split('/'))
+                    {
+                        node = nodes[int.Parse(index)];
+                        nodes = node.Nodes;
+                    }
+                    node.TreeView.SelectedNode = node;
                 }
                 else if (action.StartsWith("row:"))
                 {

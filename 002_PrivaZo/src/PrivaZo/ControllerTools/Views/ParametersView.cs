@@ -297,9 +297,10 @@ namespace PrivaZo.ControllerTools.Views
 
         private void collapseAllButton_Click(object sender, EventArgs e)
         {
-            // Only the first root node is collapsed and then expanded again, so its top level
-            // stays visible while its sub-categories close; other root nodes are left as they are.
-            parametersTreeView.Nodes[0].Collapse();
+            // Only the first root node is collapsed, with all its descendants, and then expanded
+            // again, so its top level stays visible while its sub-categories close; other root
+            // nodes are left as they are.
+            parametersTreeView.Nodes[0].Collapse(false);
 
             foreach (TreeNode node in parametersTreeView.Nodes)
             {
@@ -490,10 +491,13 @@ namespace PrivaZo.ControllerTools.Views
             {
                 currentEditingControls[i].ValueChanged += CurrentEditingControl_ValueChanged;
                 currentEditingControls[i].ValueErrorChanged += CurrentEditingControl_ValueErrorChanged;
+                // The value goes in before include changes are heard, and the include state after
+                // it: a Boolean editor ticks its own box when its value is set, and showing an
+                // editor leaves the parameter's include state as it was.
+                currentEditingControls[i].Value = Model.ActiveParameters[i].Value;
                 currentEditingControls[i].IncludeChanged += CurrentEditingControl_IncludeChanged;
 
                 currentEditingControls[i].Include = Model.ActiveParameters[i].Include;
-                currentEditingControls[i].Value = Model.ActiveParameters[i].Value;
                 currentEditingControls[i].ValueError = Model.ActiveParameters[i].ValueError;
             }
         }

@@ -80,7 +80,7 @@ namespace PrivaZo.ControllerTools.Views
             this.includeCheckBox.Size = new System.Drawing.Size(15, 14);
             this.includeCheckBox.TabIndex = 5;
             this.includeCheckBox.UseVisualStyleBackColor = true;
-            this.includeCheckBox.CheckStateChanged += new System.EventHandler(this.includeCheckBox_CheckStateChanged);
+            this.includeCheckBox.CheckedChanged += new System.EventHandler(this.includeCheckBox_CheckStateChanged);
             // 
             // validationResultLabel
             // 
