@@ -320,7 +320,9 @@ namespace ControllerTools.Tests
             view.Invoke(new Action(() =>
             {
                 var model = (PrivaZo.ControllerTools.Models.LiveDataPagesModel)Member(view, "Model");
-                values = model.CurrentPageResults.OrderBy(r => r.Key).Select(r => r.Key + "=" + r.Value.FormatForDisplay()).ToArray();
+                // No results until the page's first read has completed.
+                var results = model.CurrentPageResults;
+                values = results == null ? new string[0] : results.OrderBy(r => r.Key).Select(r => r.Key + "=" + r.Value.FormatForDisplay()).ToArray();
             }));
             return values;
         }
