@@ -23,6 +23,7 @@ namespace PrivaZo.ControllerTools.Parameters {
         public bool Open(string filename) {
             // A null resolver stops external DTDs and entities from being fetched during Load.
             _document = new XmlDocument { XmlResolver = null };
+            _header = null; _rootNode = null; _parameters = null; _messages = null;
             // Only a missing file or malformed XML returns false; other I/O errors, such as a
             // missing directory or denied access, propagate.
             try {
