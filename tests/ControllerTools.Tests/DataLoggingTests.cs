@@ -90,6 +90,13 @@ namespace ControllerTools.Tests
         {
             var session = StartOnDataLoggingTab();
 
+            // A range that holds no log erases none.
+            session.RaiseWith("DataLoggingView", "LogErase", "PrivaZo.ControllerTools.Presenters.LogEraseEventArgs", "Mode=dateRange",
+                "DateFrom=" + _day.AddDays(5).ToString("s"), "DateTo=" + _day.AddDays(6).ToString("s"));
+            Assert.True(session.WaitFor("MessageBoxForm"));
+            session.Close("MessageBoxForm");
+            Assert.Equal(3, Directory.GetFiles(_standIn.Folder, "*.dl").Length);
+
             session.RaiseWith("DataLoggingView", "LogErase", "PrivaZo.ControllerTools.Presenters.LogEraseEventArgs", "Mode=dateRange",
                 "DateFrom=" + _day.AddDays(1).ToString("s"), "DateTo=" + _day.AddDays(2).ToString("s"));
             Assert.True(session.WaitFor("MessageBoxForm"));

@@ -234,7 +234,7 @@ namespace ControllerTools.Presenters
                 // Create a KmlFile from the root and save it.
                 var kmlFile = KmlFile.Create(new Kml { Feature = document }, false);
 
-                using (FileStream stream = File.OpenWrite(filePathKML))
+                using (FileStream stream = File.Create(filePathKML))
                 {
                     kmlFile.Save(stream);
                 }
@@ -293,9 +293,12 @@ namespace ControllerTools.Presenters
                         int minFromIndex = System.Int32.MaxValue;
                         for (int i = 0; i < fileCount; i++)
                         {
-                            // Created.Value throws if any listed file had no date in its directory
-                            // entry.
-                            DateTime fileCreatedTime = View.Model.LogFiles.ElementAt(i).Created.Value;
+                            // Files with no date in their directory entry, or dated outside the
+                            // range, are skipped.
+                            DateTime? created = View.Model.LogFiles.ElementAt(i).Created;
+                            if (!created.HasValue || created.Value < fromDate || created.Value > toDate)
+                                continue;
+                            DateTime fileCreatedTime = created.Value;
 
                             if (Math.Abs(fromDate.Ticks - fileCreatedTime.Ticks) < fromDif)
                             {
@@ -309,7 +312,10 @@ namespace ControllerTools.Presenters
                         int minToIndex = System.Int32.MaxValue;
                         for (int i = 0; i < fileCount; i++)
                         {
-                            DateTime fileCreatedTime = View.Model.LogFiles.ElementAt(i).Created.Value;
+                            DateTime? created = View.Model.LogFiles.ElementAt(i).Created;
+                            if (!created.HasValue || created.Value < fromDate || created.Value > toDate)
+                                continue;
+                            DateTime fileCreatedTime = created.Value;
 
                             if (Math.Abs(toDate.Ticks - fileCreatedTime.Ticks) < toDif)
                             {
@@ -320,7 +326,7 @@ namespace ControllerTools.Presenters
                         oldestFileIndex = minToIndex;
                         // For example, with LogFiles newest first and the closest matches at
                         // indexes 2 (to) and 5 (from), indexes 2, 3, 4 and 5 are erased.
-                        fileCount = minFromIndex + 1;
+                        fileCount = (minFromIndex == System.Int32.MaxValue) ? 0 : minFromIndex + 1;
 
                     }
                     else
@@ -437,9 +443,9 @@ namespace ControllerTools.Presenters
                 case "mostRecent":
                 {
                     int fileCount = (eventArgs as LogDownloadEventArgs).FileCount;
-                    // LogFiles is newest first, so this takes the fileCount newest logs. GetRange
-                    // throws ArgumentException if fileCount is more than the filtered list holds.
-                    filesInRange = filesInRange.GetRange(0, fileCount);
+                    // LogFiles is newest first, so this takes up to the fileCount newest logs the
+                    // filtered list holds.
+                    filesInRange = filesInRange.GetRange(0, Math.Min(fileCount, filesInRange.Count));
                 }
                 break;
 
@@ -594,9 +600,7 @@ namespace ControllerTools.Presenters
                 // Create a KmlFile from the root and save it.
                 var kmlFile = KmlFile.Create(new Kml { Feature = document }, false);
 
-                // File.OpenWrite does not truncate. The KML file was deleted above only for
-                // "BOTH", so with "KML" alone a longer older file would keep its tail.
-                using (FileStream stream = File.OpenWrite(filePathKML))
+                using (FileStream stream = File.Create(filePathKML))
                 {
                     kmlFile.Save(stream);
                 }
@@ -660,8 +664,8 @@ namespace ControllerTools.Presenters
                         {
                             // With separate export, each output takes the name of its downloaded
                             // file and the extension of the chosen output path, and is written in
-                            // the temp folder.
-                            var hostFileName = Path.Combine(Path.GetDirectoryName(file),
+                            // the folder of the chosen output path.
+                            var hostFileName = Path.Combine(Path.GetDirectoryName(filePathOnHost),
                                                             Path.GetFileNameWithoutExtension(file) +
                                                             Path.GetExtension(filePathOnHost));
                             proto.Deserialize(fileOnHost, fileFormat, fi.CreationTime, View.Model.parameterNames, true,
@@ -909,11 +913,11 @@ namespace ControllerTools.Presenters
 
             var connectionsB = deviceRepository.GetAllConnections();
 
-            // The last connection with a nonzero address replaces the one found by the configured
-            // address.
+            // When no device has the configured address, the first connection with a nonzero
+            // address is used.
             foreach (var device in connectionsB)
             {
-                if(device.Address != 0)
+                if(connection == null && device.Address != 0)
                     connection = device;
             }
 

@@ -227,9 +227,12 @@ namespace PrivaZo.ControllerTools.Presenters
 
 			for (int k = 0; k < fileCount; ++k)
 			{
-				// Created.Value throws if a listed file carries no date and time, because
-				// DirectoryListCompleted leaves Created unset when either field is zero.
-				DateTime fileTime = View.Model.LogFiles.ElementAt(k).Created.Value;
+				// Logs with no date and time (DirectoryListCompleted leaves Created unset when
+				// either field is zero), or made on a day outside the range, are skipped.
+				DateTime? created = View.Model.LogFiles.ElementAt(k).Created;
+				if (!created.HasValue || created.Value.Date < dateFrom.Date || created.Value.Date > dateTo.Date)
+					continue;
+				DateTime fileTime = created.Value;
 
 				if (Math.Abs(dateFrom.Ticks - fileTime.Ticks) < diff)
 				{
@@ -243,7 +246,10 @@ namespace PrivaZo.ControllerTools.Presenters
 
 			for (int j = 0; j < fileCount; j++)
 			{
-				DateTime fileTime = View.Model.LogFiles.ElementAt(j).Created.Value;
+				DateTime? created = View.Model.LogFiles.ElementAt(j).Created;
+				if (!created.HasValue || created.Value.Date < dateFrom.Date || created.Value.Date > dateTo.Date)
+					continue;
+				DateTime fileTime = created.Value;
 
 				if (Math.Abs(dateTo.Ticks - fileTime.Ticks) < diff)
 				{
@@ -254,9 +260,9 @@ namespace PrivaZo.ControllerTools.Presenters
 
 			// The file nearest dateTo is the start index and the file nearest dateFrom
 			// the last. For example, with the files nearest dateTo at index 2 and dateFrom
-			// at index 5, indexes 2, 3, 4 and 5 are taken.
+			// at index 5, indexes 2, 3, 4 and 5 are taken. With no log in the range none is.
 			first = maxDateValue;
-			end = minDateValue + 1;
+			end = (minDateValue == Int32.MaxValue) ? 0 : minDateValue + 1;
 		}
 
 		private void ViewOnLoad(object sender, EventArgs eventArgs)
