@@ -85,6 +85,12 @@ namespace ControllerTools.Presenters
         {
             DateTime? toSet = View.Model.TimeToSet;
 
+            // Nothing can be written until load has set up the service for a device
+            if (dateTimeService == null)
+            {
+                return;
+            }
+
             // A null TimeToSet is the model's signal that the entered time could not be used, so
             // nothing is sent to the device.
             if (toSet != null)
