@@ -346,8 +346,8 @@ namespace ControllerTools.Presenters
                 }
             }
 
-            // Polling is stopped before the lock is taken. The later early returns do not restart
-            // it; only the completion handler sends the re-enable message.
+            // Polling is stopped before the lock is taken. The early returns below restart it, as
+            // completion does.
             PresenterBinder.MessageBus.Send(new GenericMessage<bool>(false), MessageTokens.ControlDevicePolling);
 
             if (CurrentOperation.SetOperation(ToolsOperations.Reprogramming))
@@ -369,6 +369,7 @@ namespace ControllerTools.Presenters
                                         MessageBoxButtons.OK,
                                         MessageBoxIcon.Error);
                         CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+                        PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
                         return;
                     }
                     fileManager.extractHexFiles();
@@ -399,8 +400,12 @@ namespace ControllerTools.Presenters
                             if (softwareFile == null)
                             {
                                 MessageBox.Show("This file does not contain the correct data to program the display and controllers attached.\n\nPlease choose a different file.\n\n", "Internal Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                // This return skips cleanup of the extracted files and leaves the
-                                // Reprogramming operation locked.
+                                // This return cleans up the extracted files and releases the
+                                // Reprogramming operation.
+                                fileManager.cleanupTempFiles();
+                                CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+                                PresenterBinder.MessageBus.Send(new GenericMessage<bool>(sender, true), MessageTokens.EnableSwitchingPages);
+                                PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
                                 return;
                             }
 
@@ -420,10 +425,10 @@ namespace ControllerTools.Presenters
                         }
                         else
                         {
-                            // A device with no connection releases the lock but leaves the flag
-                            // false. Any later device, or the final wait, will then spin until
-                            // some other completion sets it.
+                            // A device with no connection releases the lock and sets the flag,
+                            // so the next device or the final wait does not spin.
                             CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+                            programmingComplete = true;
                         }
                     }
                     while (!programmingComplete)
@@ -432,10 +437,17 @@ namespace ControllerTools.Presenters
                     }
                     // The temporary files are removed only after the last device has finished.
                     fileManager.cleanupTempFiles();
+
+                    // notify that the switching operation is complete, can switch pages again
+                    PresenterBinder.MessageBus.Send(new GenericMessage<bool>(sender, true), MessageTokens.EnableSwitchingPages);
+
+                    // reenable device polling
+                    PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
                 }
                 else
                 {
                     CurrentOperation.SetDormant(ToolsOperations.Reprogramming);
+                    PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
                 }
             }
             else
@@ -460,12 +472,6 @@ namespace ControllerTools.Presenters
 
                 PresenterBinder.MessageBus.Send(new MainViewPresenter.UpdateStatusBarMessage(this, reprogrammingResultMessage, color), MessageTokens.UpdateStatusBar);
 
-                // notify that the switching operation is complete, can switch pages again
-                var showMessage = new GenericMessage<bool>(sender, true);
-                PresenterBinder.MessageBus.Send(showMessage, MessageTokens.EnableSwitchingPages);
-
-                // reenable device polling
-                PresenterBinder.MessageBus.Send(new GenericMessage<bool>(true), MessageTokens.ControlDevicePolling);
 
                 // The flag is set before the pause, so the wait loop resumes only after this
                 // handler returns, which is at least 1 second later.
