@@ -238,7 +238,7 @@ namespace ControllerTools.Presenters
 
             // The handler is attached for this one request only and removed on both the timeout
             // and the success path.
-            this.connection.PacketReceived += this.Connection_PacketReceived;
+            deviceConnection.PacketReceived += this.Connection_PacketReceived;
 
             // The event is reset before sending so a signal from an earlier response cannot
             // satisfy this wait.
@@ -249,11 +249,11 @@ namespace ControllerTools.Presenters
             // instead of an error.
             if (!this.receiveEvent.Wait(this.PacketResponseTimeout))
             {
-                this.connection.PacketReceived -= this.Connection_PacketReceived;
+                deviceConnection.PacketReceived -= this.Connection_PacketReceived;
                 return new List<TaskInfo>();
             }
 
-            this.connection.PacketReceived -= this.Connection_PacketReceived;
+            deviceConnection.PacketReceived -= this.Connection_PacketReceived;
             return TaskInfoResponseUnpacker.GetTaskInfoList(this.receivedPacket);
         }
 
