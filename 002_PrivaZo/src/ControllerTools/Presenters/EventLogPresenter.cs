@@ -68,6 +68,7 @@ namespace ControllerTools.Presenters
 
                 // The service's list is observed live, so later events reach the view through the
                 // change handler.
+                this.Deactivate();
                 this._currentEventsList = this._eventLogService.GetEvents(
                     this.View.Model.ActiveConnection);
 
@@ -77,8 +78,6 @@ namespace ControllerTools.Presenters
                 // change the loop.
                 var events = this._currentEventsList.ToList();
 
-                this.View.RefreshMessages();
-
                 // Messages are cleared before refilling so that repeated activation does not
                 // duplicate entries.
                 this.View.Model.Messages.Clear();
@@ -87,6 +86,8 @@ namespace ControllerTools.Presenters
                         Log.Debug("Activate: Message added " + loggedEvent.Message);
                     this.View.Model.Messages.Add(loggedEvent);
                 }
+
+                this.View.RefreshMessages();
             }
         }
 
