@@ -210,11 +210,11 @@ namespace ControllerTools.Presenters
             int addr = _configurationService.GetConfiguration().CommDeviceID;
 
             var connection = deviceRepository.GetByAddress((byte)addr);
-            // Any connection with a non-zero address replaces the one found by address. When
-            // several qualify, the last one in the enumeration is used.
+            // When no device has the configured address, the first connection with a non-zero
+            // address is used.
             foreach (IDeviceConnection thisConnection in deviceRepository.GetAllConnections())
             {
-                if (thisConnection.Address != 0x00)
+                if (connection == null && thisConnection.Address != 0x00)
                 {
                     connection = thisConnection;
                 }
@@ -248,55 +248,59 @@ namespace ControllerTools.Presenters
                 return;
             }
 
-            // Initialize is called only after the link speed is settled, so the file service
-            // starts at the final transfer speed.
-            fileOps.Initialize();
-
-            switch (fileOpArgs.Operation)
+            try
             {
-                case FileOperation.ListDirectory:
-                    doWorkEventArgs.Result = fileOps.ListDirectory();
-                    break;
+                // Initialize is called only after the link speed is settled, so the file service
+                // starts at the final transfer speed.
+                fileOps.Initialize();
 
-                case FileOperation.ReadFile:
-                    // Receives the worker as sender so the read and write operations can report
-                    // progress through ProgressChanged. The argument object is cast to the subtype
-                    // matching Operation, and a mismatch throws, which surfaces as e.Error.
-                    doWorkEventArgs.Result = fileOps.ReadFile(sender,
-                        ((FileReadArguments) fileOpArgs).FilePathOnDevice, ((FileReadArguments)fileOpArgs).FilePathOnHost, ((FileReadArguments)fileOpArgs).FileSize);
-                    break;
-
-                case FileOperation.WriteFile:
-                    doWorkEventArgs.Result = fileOps.WriteFile(sender,
-                        ((FileWriteArguments)fileOpArgs).FilePathOnDevice, ((FileWriteArguments)fileOpArgs).FilePathOnHost);
-                    break;
-
-                case FileOperation.RemoveFile:
-                    doWorkEventArgs.Result = fileOps.RemoveFile(((FileRemoveArguments)fileOpArgs).FilePathOnDevice);
-                    break;
-
-                default:
-                    break;
-            }
-
-            // Dispose is called before the speed is restored. If an operation throws, neither
-            // Dispose nor SlowDown runs.
-            fileOps.Dispose();
-
-
-            // The speed is lowered back only when SpeedUp reported that a slow-down will be
-            // needed. Both flags must come back true for the restore to count as a success.
-            if (isSlowDown)
-            {
-                bool isSpeedUp2, isSlowDown2;
-
-                commSpeedChange.SlowDown(currentConnection, out isSpeedUp2, out isSlowDown2);
-
-                if (!isSlowDown2 || !isSpeedUp2)
+                switch (fileOpArgs.Operation)
                 {
-                    messageString = "The PC or Controller failed to change the communication speed." + Environment.NewLine + "Power cycle the display and reconnect USB to continue.";
-                    View.Invoke(() => { MessageBox.Show(messageString); });
-                    return;
+                    case FileOperation.ListDirectory:
+                        doWorkEventArgs.Result = fileOps.ListDirectory();
+                        break;
+
+                    case FileOperation.ReadFile:
+                        // Receives the worker as sender so the read and write operations can report
+                        // progress through ProgressChanged. The argument object is cast to the subtype
+                        // matching Operation, and a mismatch throws, which surfaces as e.Error.
+                        doWorkEventArgs.Result = fileOps.ReadFile(sender,
+                            ((FileReadArguments) fileOpArgs).FilePathOnDevice, ((FileReadArguments)fileOpArgs).FilePathOnHost, ((FileReadArguments)fileOpArgs).FileSize);
+                        break;
+
+                    case FileOperation.WriteFile:
+                        doWorkEventArgs.Result = fileOps.WriteFile(sender,
+                            ((FileWriteArguments)fileOpArgs).FilePathOnDevice, ((FileWriteArguments)fileOpArgs).FilePathOnHost);
+                        break;
+
+                    case FileOperation.RemoveFile:
+                        doWorkEventArgs.Result = fileOps.RemoveFile(((FileRemoveArguments)fileOpArgs).FilePathOnDevice);
+                        break;
+
+                    default:
+                        break;
+                }
+            }
+            finally
+            {
+                // Dispose is called before the speed is restored. Both run even if an operation
+                // throws.
+                fileOps.Dispose();
+
+
+                // The speed is lowered back only when SpeedUp reported that a slow-down will be
+                // needed. Both flags must come back true for the restore to count as a success.
+                if (isSlowDown)
+                {
+                    bool isSpeedUp2, isSlowDown2;
+
+                    commSpeedChange.SlowDown(currentConnection, out isSpeedUp2, out isSlowDown2);
+
+                    if (!isSlowDown2 || !isSpeedUp2)
+                    {
+                        messageString = "The PC or Controller failed to change the communication speed." + Environment.NewLine + "Power cycle the display and reconnect USB to continue.";
+                        View.Invoke(() => { MessageBox.Show(messageString); });
+                    }
                 }
             }
         }
