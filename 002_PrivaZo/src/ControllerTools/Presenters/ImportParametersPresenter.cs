@@ -116,7 +116,7 @@ namespace ControllerTools.Presenters
         {
             View.Model = new ImportParametersModel()
                          {
-                             CurrentConfiguration = _configurationService.GetConfiguration().MetaData.Id.Value
+                             CurrentConfiguration = _configurationService.GetConfiguration().MetaData.Id.GetValueOrDefault()
                          };
 
             // try and restore the last file import
@@ -157,6 +157,7 @@ namespace ControllerTools.Presenters
             if (!reader.Open(View.Model.FileName))
             {
                 Log.Error("ParametersFileReader failed to read in the file");
+                _fileContents = null;
                 return false;                
             }
 
