@@ -37,6 +37,8 @@ namespace ControllerTools.Presenters
         private IDeviceConnection _targetConnection;
         private System.Timers.Timer _updateTimer;
         private Task _currentUpdateTask;
+        private readonly object _timerLock = new object();
+        private bool _isActive;
 
         public LiveDataPresenter(
             ILiveDataView view, 
@@ -77,6 +79,11 @@ namespace ControllerTools.Presenters
             // deactivation.
             PresenterBinder.MessageBus.Send(new GenericMessage<Boolean>(this, false), MessageTokens.ControlDevicePolling);
 
+            lock (_timerLock)
+            {
+                _isActive = true;
+            }
+
             // A non-null Model means ViewOnLoad has run, and that method also creates the timer.
             if(View.Model != null && _updateTimer.Enabled == false)
             { 
@@ -86,7 +93,11 @@ namespace ControllerTools.Presenters
 
         private void ViewOnViewDeactivated(object sender, EventArgs e)
         {
-            _updateTimer.Stop();
+            lock (_timerLock)
+            {
+                _isActive = false;
+                _updateTimer.Stop();
+            }
 
             PresenterBinder.MessageBus.Send(new GenericMessage<Boolean>(this, true), MessageTokens.ControlDevicePolling);
         }
@@ -230,11 +241,20 @@ namespace ControllerTools.Presenters
                 // below.
                 if (CurrentOperation.SetOperation(ToolsOperations.ReadingParameters))
                 {
-                    await LoadCurrentParametersAsync().ConfigureAwait(true);
+                    try
+                    {
+                        await LoadCurrentParametersAsync().ConfigureAwait(true);
 
-                    HandleParameterLoadCompleted();
-
-                    CurrentOperation.SetDormant(ToolsOperations.ReadingParameters);
+                        HandleParameterLoadCompleted();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Live data read failed");
+                    }
+                    finally
+                    {
+                        CurrentOperation.SetDormant(ToolsOperations.ReadingParameters);
+                    }
                 }
             }
             else
@@ -244,8 +264,14 @@ namespace ControllerTools.Presenters
 
             // The interval is re-read on each tick, so a changed UpdateInterval applies from the
             // next tick.
-            _updateTimer.Interval = View.Model.UpdateInterval;
-            _updateTimer.Start();
+            lock (_timerLock)
+            {
+                if (_isActive)
+                {
+                    _updateTimer.Interval = View.Model.UpdateInterval;
+                    _updateTimer.Start();
+                }
+            }
         }
 
         private void HandleNoConnectionAvailalble()
