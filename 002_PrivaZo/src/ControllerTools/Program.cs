@@ -239,6 +239,11 @@ namespace ControllerTools
                         }
                     }
                 }
+                else
+                {
+                    MessageBox.Show("Failed to load configuration", "Initialization Failed");
+                    return;
+                }
             }
             catch (Exception ex)
             {
