@@ -117,15 +117,19 @@ namespace ControllerTools.Views {
                             // MinDate goes before MaxDate on every picker. Any created time the
                             // picker rejects raises ArgumentOutOfRangeException, and the catch
                             // below then turns date-range selection off.
+                            downloadDateTimePickerDatesTo.MaxDate = DateTimePicker.MaximumDateTime;
                             downloadDateTimePickerDatesTo.MinDate = Model.LogFiles.Last().Created.Value;
                             downloadDateTimePickerDatesTo.MaxDate = Model.LogFiles.First().Created.Value;
 
+                            downloadDateTimePickerDatesFrom.MaxDate = DateTimePicker.MaximumDateTime;
                             downloadDateTimePickerDatesFrom.MinDate = Model.LogFiles.Last().Created.Value;
                             downloadDateTimePickerDatesFrom.MaxDate = Model.LogFiles.First().Created.Value;
 
+                            eraseDateTimePickerTo.MaxDate = DateTimePicker.MaximumDateTime;
                             eraseDateTimePickerTo.MinDate = Model.LogFiles.Last().Created.Value;
                             eraseDateTimePickerTo.MaxDate = Model.LogFiles.First().Created.Value;
 
+                            eraseDateTimePickerFrom.MaxDate = DateTimePicker.MaximumDateTime;
                             eraseDateTimePickerFrom.MinDate = Model.LogFiles.Last().Created.Value;
                             eraseDateTimePickerFrom.MaxDate = Model.LogFiles.First().Created.Value;
                         }
@@ -156,11 +160,11 @@ namespace ControllerTools.Views {
                 eraseComboBox.DataSource = null;
                 eraseComboBox.DataSource = Model.EraseLogTypes;
 
-                if (Model.DownloadLogTypes.Count != 0) {
+                if ((Model.DownloadLogTypes != null) && (Model.DownloadLogTypes.Count != 0)) {
                     downloadTypeComboBox.SelectedIndex = 0;
                 }
 
-                if (Model.EraseLogTypes.Count != 0) {
+                if ((Model.EraseLogTypes != null) && (Model.EraseLogTypes.Count != 0)) {
                     eraseComboBox.SelectedIndex = 0;
                 }
             }
