@@ -84,27 +84,33 @@ namespace ControllerTools.Views
 
                 if (dataSource != null)
                 {
-                    // Selection is restored by row position, not by device. After a refresh that
-                    // adds, removes or reorders devices, the restored row may show a different
-                    // device.
-                    int selectedIndex = (devicesDataGridView.SelectedRows.Count > 0) ? devicesDataGridView.SelectedRows[0].Index : -1;
+                    // Selection is restored by device, not by row position, so it follows the
+                    // selected device after devices are reordered.
+                    object selectedDevice = (devicesDataGridView.SelectedRows.Count > 0) ? devicesDataGridView.SelectedRows[0].DataBoundItem : null;
 
                     /* Update the data source set on the gridview */
                     dataSource.ResetBindings(true);
 
                     devicesDataGridView.ClearSelection();
 
-                    if (selectedIndex >= 0 && devicesDataGridView.Rows.Count > selectedIndex)
-                    {
-                        devicesDataGridView.Rows[selectedIndex].Selected = true;
-                    }
-
-                    // This runs after the selection has been restored, so moving the master to the
-                    // top can shift which device sits under the selected row.
+                    // This runs before the selection is restored, so moving the master to the
+                    // top does not change which device is selected.
                     hideControllerRows();
                     // This must follow hideControllerRows, which may have moved the master to
                     // index 0.
                     attachSlaveControllers();
+
+                    if (selectedDevice != null)
+                    {
+                        foreach (DataGridViewRow row in devicesDataGridView.Rows)
+                        {
+                            if (selectedDevice.Equals(row.DataBoundItem))
+                            {
+                                row.Selected = true;
+                                break;
+                            }
+                        }
+                    }
                 }
             }
 
@@ -357,9 +363,9 @@ namespace ControllerTools.Views
 
         public void Invoke(Action action)
         {
-            // The action is queued on the dispatcher of the calling thread and this returns
+            // The action is queued on the UI thread that owns this control and this returns
             // without waiting for it to run.
-            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(action);
+            BeginInvoke(action);
         }
 
         public void ShowDialog(DeviceInfoView dialogWindow)
