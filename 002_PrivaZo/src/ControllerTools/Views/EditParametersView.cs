@@ -345,9 +345,9 @@ namespace ControllerTools.Views
                         break;
                     default:
                         // A code outside the enum's named values throws
-                        // ArgumentOutOfRangeException. Unlike the null case, the catch below does
-                        // not handle it.
-                        throw new ArgumentOutOfRangeException();
+                        // InvalidOperationException. Like the null case, the catch below
+                        // handles it.
+                        throw new InvalidOperationException();
                 }
                 // A Success code leaves errorText null, so no status message is shown.
                 if(errorText != null)
