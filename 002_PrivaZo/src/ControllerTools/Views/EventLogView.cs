@@ -27,7 +27,7 @@ namespace ControllerTools.Views
             messagesGridView.AutoGenerateColumns = false;
             messagesGridView.RowHeadersVisible = false;
             messagesGridView.AllowUserToResizeRows = false;
-            messagesGridView.Columns.Add(new DataGridViewTextBoxColumn { AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells, DataPropertyName = "Timestamp", HeaderText = "Timestamp", DefaultCellStyle = new DataGridViewCellStyle { Alignment = DataGridViewContentAlignment.MiddleCenter, Format = "hh:mm:ss.fff" } });
+            messagesGridView.Columns.Add(new DataGridViewTextBoxColumn { AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells, DataPropertyName = "Timestamp", HeaderText = "Timestamp", DefaultCellStyle = new DataGridViewCellStyle { Alignment = DataGridViewContentAlignment.MiddleCenter, Format = "HH:mm:ss.fff" } });
             messagesGridView.Columns.Add(new DataGridViewTextBoxColumn { AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells, DataPropertyName = "DeviceAddress", HeaderText = "Address", DefaultCellStyle = new DataGridViewCellStyle { Alignment = DataGridViewContentAlignment.MiddleCenter } });
             messagesGridView.Columns.Add(new DataGridViewTextBoxColumn { AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells, DataPropertyName = "Level", HeaderText = "Level", DefaultCellStyle = new DataGridViewCellStyle { Alignment = DataGridViewContentAlignment.MiddleCenter } });
             messagesGridView.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Message", HeaderText = "Message" });
