@@ -575,8 +575,8 @@ namespace ControllerTools.Views
     }
 
     /// <summary>
-    /// The bottom padding grows by the status bar height on every layout pass, because it adds to
-    /// the padding that is already there.
+    /// The bottom padding is set to the status bar height on every layout pass, replacing the
+    /// value that is already there.
     /// </summary>
     private void MainView_Layout(object sender, LayoutEventArgs e)
     {
@@ -585,7 +585,7 @@ namespace ControllerTools.Views
       ResumeLayout();
 
       Padding p = flowLayoutPanel2.Padding;
-      flowLayoutPanel2.Padding = new Padding(p.Left, p.Top, p.Right, mainStatusBar.Height + p.Bottom);
+      flowLayoutPanel2.Padding = new Padding(p.Left, p.Top, p.Right, mainStatusBar.Height);
     }
 
     /// <summary>
