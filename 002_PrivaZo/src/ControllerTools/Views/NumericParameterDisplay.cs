@@ -77,7 +77,7 @@ namespace ControllerTools.Views
         public object Value
         {
             get {
-                if (valueNumericUpDown.Visible == true)
+                if ((Descriptor as NumericParameterDescriptor).UseUpDownControl)
                     return valueNumericUpDown.Value;
                 // Text box path: uses the current culture and throws FormatException on empty or
                 // non-numeric text.
@@ -97,19 +97,19 @@ namespace ControllerTools.Views
                 // Invariant culture, so a string such as "1.5" converts the same on any machine.
                 d = result.ToDecimal(CultureInfo.InvariantCulture);
 
-                if (valueNumericUpDown.Visible == true)
+                if ((Descriptor as NumericParameterDescriptor).UseUpDownControl)
                 {
                     // Setting Value outside the bounds would throw, so the bounds are widened to
                     // d. Increment becomes the distance back to the descriptor bound. Example:
                     // minimum 0 and d -3 give Minimum -3 and Increment 3, and one step up returns
                     // to 0.
-                    if (d < valueNumericUpDown.Minimum)
+                    if (d < _minimumValue)
                     {
                         valueNumericUpDown.Minimum = d;
                         _extendedRange = true;
                         valueNumericUpDown.Increment = _minimumValue - d;
                     }
-                    else if (d > valueNumericUpDown.Maximum)
+                    else if (d > _maximumValue)
                     {
                         valueNumericUpDown.Maximum = d;
                         _extendedRange = true;
@@ -223,6 +223,8 @@ namespace ControllerTools.Views
                 this.Include = false;
                 this.includeCheckBox.Enabled = false;
                 this.valueNumericUpDown.Enabled = false;
+                this.valueTextBox.ReadOnly = true;
+                this.valueTextBox.Enabled = false;
             }
 
             UpdateRange();
