@@ -198,7 +198,10 @@ namespace ControllerTools.Views
         {
             // KeyPress fires only for keyboard input, so setting Value in code does not tick the
             // include box.
-            includeCheckBox.Checked = true;
+            if(!valueTextBox.ReadOnly)
+            {
+                includeCheckBox.Checked = true;
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -178,12 +178,14 @@ namespace PrivaZo.ControllerTools.Views
 
         /// <summary>
         /// Any key press, including control keys such as Backspace, marks the setting for
-        /// inclusion; it also fires on read-only settings and checks the box even though it is
-        /// disabled.
+        /// inclusion, unless the setting is read-only.
         /// </summary>
         private void valueTextBox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            includeCheckBox.Checked = true;
+            if (!valueTextBox.ReadOnly)
+            {
+                includeCheckBox.Checked = true;
+            }
         }
     }
 }
