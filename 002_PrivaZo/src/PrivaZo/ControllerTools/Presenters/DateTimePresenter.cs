@@ -69,7 +69,12 @@ namespace PrivaZo.ControllerTools.Presenters
                 // or sent again meanwhile.
                 View.DisableEditing();
 
-                if (!dateTimeService.SetDateTime(timeToSet.Value))
+                if (dateTimeService == null)
+                {
+                    View.Model.Status = SystemDateTimeModel.DeviceDateTimeStatus.NoDeviceAvailable;
+                    View.UpdateView();
+                }
+                else if (!dateTimeService.SetDateTime(timeToSet.Value))
                 {
                     View.ShowSetFailed(dateTimeService.ResultCode);
                 }
@@ -110,9 +115,14 @@ namespace PrivaZo.ControllerTools.Presenters
                 if (activeConnection != null)
                 {
                     ControllerDateTimeService service = new ControllerDateTimeService(activeConnection);
-                    service.ReadDateTime();
+                    DateTime? dateTime = service.ReadDateTime();
+                    View.Model.Status = SystemDateTimeModel.DeviceDateTimeStatus.Completed;
+                    View.Model.DeviceTime = dateTime;
                 }
             }
+
+            View.EnableEditing();
+            View.UpdateView();
         }
 
         /// <summary>
