@@ -506,8 +506,8 @@ namespace PrivaZo.ControllerTools.Presenters
             // block the UI until invokation complete
             View.DisableControls();
 
-            // If another operation is already running, nothing is done and controls stay disabled,
-            // because EndParameterSet is never reached.
+            // If another operation is already running, nothing is done and controls are enabled
+            // again without reaching EndParameterSet.
             if (CurrentOperation.SetOperation(ToolsOperations.SettingParameters))
             {
                 // get the change items
@@ -588,11 +588,12 @@ namespace PrivaZo.ControllerTools.Presenters
 
                             // apply all the parameters to the device, showing any errors
                             var results = parametersService.SetParameters(connectionParms);
-                            // An operation-level failure is shown, but success stays true, so the
-                            // success message can still appear afterwards.
+                            // An operation-level failure is shown and marks the set as failed, so
+                            // no success message appears afterwards.
                             if (results.Result != ParameterSetOperationResults.ResultCode.Success)
                             {
                                 View.ShowSetFailed(results.Result);
+                                success = false;
                             }
                             else
                             {
@@ -627,6 +628,10 @@ namespace PrivaZo.ControllerTools.Presenters
                 }
 
                 EndParameterSet();
+            }
+            else
+            {
+                View.EnableControls();
             }
         }
 
