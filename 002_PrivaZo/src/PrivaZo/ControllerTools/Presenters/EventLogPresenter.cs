@@ -71,9 +71,9 @@ namespace PrivaZo.ControllerTools.Presenters
 
             View.Model.ActiveConnection = PresenterBinder.ApplicationState.GetItem<IDeviceConnection>("ActiveConnection");
 
+            Deactivate();
             _currentEventsList = _eventLogService.GetEvents(View.Model.ActiveConnection);
-            // Activating twice without deactivating in between attaches the handler twice, so each
-            // new event would be added twice.
+            // Any previous subscription is dropped first, so each new event is added only once.
             _currentEventsList.CollectionChanged += CurrentListOnCollectionChanged;
 
             // A snapshot is taken because the collection can change from another thread while it
