@@ -144,11 +144,12 @@ namespace PrivaZo.ControllerTools.Presenters
         {
             var parmFile = new ParametersFileReader();
 
-            // When the open fails, the previously parsed contents stay in place, so Import still
-            // applies the old file.
+            // When the open fails, the previously parsed contents are cleared, so Import reports
+            // that no file is available.
             if (parmFile.Open(View.Model.FileName) == false)
             {
                 Log.Error("ParametersFileReader failed to read in the file");
+                _fileContents = null;
                 return false;
             }
 
