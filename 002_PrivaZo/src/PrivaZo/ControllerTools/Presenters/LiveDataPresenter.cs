@@ -38,6 +38,7 @@ namespace PrivaZo.ControllerTools.Presenters
 
         private Timer _updateTimer;
         private Task _currentUpdateTask;
+        private volatile bool _pollingActive;
 
         public LiveDataPresenter(ILiveDataView view, IApplicationConfigurationService configurationService, 
                 IParameterStoreService parameterStoreService,
@@ -65,6 +66,7 @@ namespace PrivaZo.ControllerTools.Presenters
         {
             // Activated goes to false
             PresenterBinder.MessageBus.Send(new GenericMessage<bool>(this, false), MessageTokens.ControlDevicePolling);
+            _pollingActive = true;
 
             // Model and timer are only created in ViewOnLoad, so activation before load must not
             // start the timer.
@@ -76,6 +78,7 @@ namespace PrivaZo.ControllerTools.Presenters
 
         private void ViewOnViewDeactivated(object sender, EventArgs e)
         {
+            _pollingActive = false;
             _updateTimer.Stop();
 
             PresenterBinder.MessageBus.Send(new GenericMessage<bool>(this, true), MessageTokens.ControlDevicePolling);
@@ -201,7 +204,7 @@ namespace PrivaZo.ControllerTools.Presenters
 
         /// <summary>
         /// Runs on a thread-pool thread. If another reading operation holds CurrentOperation, this
-        /// tick is skipped, but the timer is always re-armed.
+        /// tick is skipped; the timer is re-armed while the view is active.
         /// </summary>
         private async void UpdateTimerCallback(object sender, EventArgs e)
         {
@@ -219,9 +222,19 @@ namespace PrivaZo.ControllerTools.Presenters
             {
                 if (CurrentOperation.SetOperation(ToolsOperations.ReadingParameters))
                 {
-                    await LoadCurrentParameters();
-                    HandleParameterLoadCompleted();
-                    CurrentOperation.SetDormant(ToolsOperations.ReadingParameters);
+                    try
+                    {
+                        await LoadCurrentParameters();
+                        HandleParameterLoadCompleted();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Live data update failed");
+                    }
+                    finally
+                    {
+                        CurrentOperation.SetDormant(ToolsOperations.ReadingParameters);
+                    }
                 }
             }
             else
@@ -229,9 +242,12 @@ namespace PrivaZo.ControllerTools.Presenters
                 HandleNoConnectionAvailalble();
             }
 
-            _updateTimer.Interval = View.Model.UpdateInterval;
+            if (_pollingActive)
+            {
+                _updateTimer.Interval = View.Model.UpdateInterval;
 
-            _updateTimer.Start();
+                _updateTimer.Start();
+            }
         }
 
         private void HandleNoConnectionAvailalble()
@@ -439,6 +455,7 @@ namespace PrivaZo.ControllerTools.Presenters
         {
             if (disposing)
             {
+                _pollingActive = false;
                 if (_updateTimer != null)
                 {
                     _updateTimer.Dispose();
