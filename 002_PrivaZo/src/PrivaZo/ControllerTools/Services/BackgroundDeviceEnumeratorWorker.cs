@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using PrivaZo.ControllerTools.Common;
 using PrivaZo.ControllerTools.Presenters;
 using NLog;
@@ -52,9 +53,8 @@ namespace PrivaZo.ControllerTools.Services
                     // created.
                     if (_pollingTask == null)
                     {
-                        // The delegate is async, so StartNew returns a task of a task; the
-                        // continuation below fires when the outer task completes, at the first
-                        // await.
+                        // The delegate is async, so StartNew returns a task of a task; it is
+                        // unwrapped so the continuation below fires when the loop itself ends.
                         _pollingTask = Task.Factory.StartNew(async delegate
                         {
                             // The running flag is set inside the loop itself, so Stop waits on it
@@ -70,11 +70,11 @@ namespace PrivaZo.ControllerTools.Services
                                 // context Target runs on the UI thread.
                                 Target();
                                 _cancellationSource.Token.ThrowIfCancellationRequested();
-                                await Task.Delay(_interval);
+                                await Task.Delay(_interval, _cancellationSource.Token);
                                 _cancellationSource.Token.ThrowIfCancellationRequested();
                             }
                         }, _cancellationSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.FromCurrentSynchronizationContext())
-                        .ContinueWith(t =>
+                        .Unwrap().ContinueWith(t =>
                         {
                             // StopTarget runs under the lock, and the task reference is cleared so
                             // a later Start can create a new loop.
@@ -108,11 +108,11 @@ namespace PrivaZo.ControllerTools.Services
                 }
             }
 
-            // Busy-waits until the continuation clears the flag; calling this on the thread that
-            // continuation needs would block.
+            // Waits until the continuation clears the flag. The loop resumes on the UI thread, so
+            // the wait keeps that thread's messages flowing.
             while ( _isRunning )
             {
-                Task.Delay(1).Wait();
+                Application.DoEvents();
             }
             Log.Debug("Device Enumerator Has Stopped");
             // Other presenters learn that polling has ended through this message.
