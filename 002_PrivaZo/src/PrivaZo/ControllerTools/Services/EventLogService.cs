@@ -45,9 +45,9 @@ namespace PrivaZo.ControllerTools.Services
         /// </summary>
         public void Clear(IDeviceConnection connection)
         {
-            // Locks on the dictionary, not on _lock, so this can run alongside AddConnection and
+            // Locks on _lock, the same lock used by AddConnection and
             // ConnectionClosed.
-            lock (_events)
+            lock (_lock)
             {
                 if (connection == null)
                 {
@@ -85,7 +85,7 @@ namespace PrivaZo.ControllerTools.Services
         private void ConnectionOnDebugMessageReceived(IDeviceConnection device, DebugMessageReceivedEventArgs debugMessageReceivedEventArgs)
         {
 
-            lock (_events)
+            lock (_lock)
             {
                 if (_events.ContainsKey(device))
                 {
