@@ -73,15 +73,20 @@ namespace PrivaZo.ControllerTools.Services
             if (disposing)
             {
                 // Get rid of managed resources
-                if (_cancellationSource != null)
+                if (_cancellationSource != null && _workerTask == null)
                 {
                     _cancellationSource.Dispose();
                 }
-                // Disposing a task that is still running throws, so Stop must have taken effect
-                // first.
+                // Disposing a task that is still running throws, so the task and its token source
+                // are disposed once it has ended.
                 if (_workerTask != null)
                 {
-                    _workerTask.Dispose();
+                    var source = _cancellationSource;
+                    _workerTask.ContinueWith(t =>
+                    {
+                        source.Dispose();
+                        t.Dispose();
+                    });
                 }
             }
 
