@@ -48,12 +48,16 @@ namespace PrivaZo.ControllerTools.Views
                     // bounds stay as they were.
                     if (Start < Stop)
                     {
+                        downloadDateTimePickerTo.MaxDate = DateTimePicker.MaximumDateTime;
                         downloadDateTimePickerTo.MinDate = (DateTime)Model.LogFiles.Last().Created;
                         downloadDateTimePickerTo.MaxDate = (DateTime)Model.LogFiles.First().Created;
+                        downloadDateTimePickerFrom.MaxDate = DateTimePicker.MaximumDateTime;
                         downloadDateTimePickerFrom.MinDate = (DateTime)Model.LogFiles.Last().Created;
                         downloadDateTimePickerFrom.MaxDate = (DateTime)Model.LogFiles.First().Created;
+                        eraseDateTimePickerTo.MaxDate = DateTimePicker.MaximumDateTime;
                         eraseDateTimePickerTo.MinDate = (DateTime)Model.LogFiles.Last().Created;
                         eraseDateTimePickerTo.MaxDate = (DateTime)Model.LogFiles.First().Created;
+                        eraseDateTimePickerFrom.MaxDate = DateTimePicker.MaximumDateTime;
                         eraseDateTimePickerFrom.MinDate = (DateTime)Model.LogFiles.Last().Created;
                         eraseDateTimePickerFrom.MaxDate = (DateTime)Model.LogFiles.First().Created;
                     }
