@@ -287,7 +287,7 @@ namespace PrivaZo.ControllerTools.Views
 			SuspendLayout();
 			ResumeLayout();
 			var padding = flowLayoutPanel2.Padding;
-			flowLayoutPanel2.Padding = new Padding(padding.Left, padding.Top, padding.Right, mainStatusBar.Height + padding.Bottom);
+			flowLayoutPanel2.Padding = new Padding(padding.Left, padding.Top, padding.Right, mainStatusBar.Height);
 		}
 
 
