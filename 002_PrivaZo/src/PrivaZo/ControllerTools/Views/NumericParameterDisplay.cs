@@ -105,6 +105,7 @@ namespace PrivaZo.ControllerTools.Views
             if (descriptor.ReadOnly)
             {
                 valueNumericUpDown.ReadOnly = true;
+                valueTextBox.ReadOnly = true;
                 Include = false;
                 includeCheckBox.Enabled = false;
                 valueNumericUpDown.Enabled = false;
@@ -219,7 +220,7 @@ namespace PrivaZo.ControllerTools.Views
                     }
                     else
                     {
-                        if (_extendedRange)
+                        if (_extendedRange && castvalue >= _minimumValue && castvalue <= _maximumValue)
                         {
                             valueNumericUpDown.Minimum = _minimumValue;
                             valueNumericUpDown.Maximum = _maximumValue;
@@ -280,7 +281,10 @@ namespace PrivaZo.ControllerTools.Views
 
         private void valueTextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            includeCheckBox.Checked = true;
+            if (!valueTextBox.ReadOnly)
+            {
+                includeCheckBox.Checked = true;
+            }
         }
 
         private void valueNumericUpDown_KeyDown(object sender, KeyEventArgs e)
