@@ -1774,12 +1774,15 @@ namespace PrivaZo.ControllerTools.Common.Configuration
 
             
             var loggingIds = new List<DataLoggingId>();
-            // Every child node becomes an entry, whatever its element name. For a child with no
-            // attributes, such as a text or comment node, Attributes is null and the indexer
-            // throws NullReferenceException. A child without a name attribute gives an entry with
-            // a null Name.
+            // Every child element becomes an entry, whatever its element name. Other child nodes,
+            // such as text or comment nodes, are skipped. A child without a name attribute gives
+            // an entry with a null Name.
             foreach (XmlNode dataPageNode in child.ChildNodes)
             {       
+                if (dataPageNode.NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
                 var id = new DataLoggingId();
                 id.Name = dataPageNode.Attributes["name"]?.InnerText;
                 loggingIds.Add(id);
