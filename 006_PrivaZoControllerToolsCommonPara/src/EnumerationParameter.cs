@@ -137,11 +137,11 @@ namespace PrivaZo.ControllerTools.Common.Parameters
         {
             int bytesRead = _underlyingInstance.Update(source, offset);
 
-            // After reading, the option name is passed back through the setter; a null current
-            // option throws here, is caught, and the read value stays as decoded.
+            // After reading, the current option is refreshed from the decoded value; with no
+            // matching option it becomes null and the read value stays as decoded.
             try
             {
-                Value = _currentValue.Name;
+                RefreshCurrentOption();
             }
             catch (NullReferenceException e)
             {
@@ -168,9 +168,10 @@ namespace PrivaZo.ControllerTools.Common.Parameters
         /// <param name="bytes">byte array to restore to parameter</param>
         public override void RestoreBytes(byte[] bytes)
         {
-            // The option is not refreshed here, so GetValueString can show the option held before
-            // the restore.
+            // The option is refreshed here, so GetValueString shows the option for the restored
+            // value.
             _underlyingInstance.RestoreBytes(bytes);
+            RefreshCurrentOption();
         }
 
         /// <summary>
