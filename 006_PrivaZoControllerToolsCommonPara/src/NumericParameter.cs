@@ -210,7 +210,7 @@ namespace PrivaZo.ControllerTools.Common.Parameters
                 }
                 else
                 {
-                    _value = (ulong)(newValue * _descriptor.ScaleFactor);
+                    _value = (ulong)Math.Max(0m, newValue * _descriptor.ScaleFactor);
                 }
                 // The return value is unused; the call is made for its side effect of rebuilding
                 // _bytes from the new value.
