@@ -114,6 +114,7 @@ namespace PrivaZo.ControllerTools.Communication
 
             // Reset before sending so that a signal left from an earlier exchange cannot satisfy
             // this wait.
+            parameterResults = null;
             receiveEvent.Reset();
             if (deviceConnection.Send(packetFormatter.Packet))
             {
@@ -123,8 +124,8 @@ namespace PrivaZo.ControllerTools.Communication
                     OperationFailed?.Invoke(this, new ControllerDateTimeEventArgs(ControllerDateTimeEventArgs.OperationType.ReadDateTime, null));
                     return null;
                 }
-                // The result field is never cleared between calls, so a packet from an earlier
-                // read can still be parsed here.
+                // The result field is cleared before each send, so a packet from an earlier
+                // read is not parsed here.
                 if (parameterResults != null)
                 {
                     int offset = 0;
@@ -195,6 +196,7 @@ namespace PrivaZo.ControllerTools.Communication
             packetFormatter.CompletePacket();
 
             // Reset before sending, for the same reason as in ReadDateTime.
+            setResults = null;
             receiveEvent.Reset();
             if (deviceConnection.Send(packetFormatter.Packet))
             {
