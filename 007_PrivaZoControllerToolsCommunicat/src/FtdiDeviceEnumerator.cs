@@ -49,6 +49,11 @@ namespace PrivaZo.ControllerTools.Communication
         private IList<IDeviceConnection> _discoveredDevices;
 
         /// <summary>
+        /// Guards access to the discovered devices list across the worker and receiver threads.
+        /// </summary>
+        private readonly object _discoveredDevicesLock = new object();
+
+        /// <summary>
         /// The device enumerator for the hardware will try to find all devices
         /// connected and it runs asynchronously in the background
         /// when enumeration is called.
@@ -158,15 +163,18 @@ namespace PrivaZo.ControllerTools.Communication
             Log.Trace(MethodBase.GetCurrentMethod().Name);
             // Only a successful run adds devices. A faulted worker gives no list result, but
             // listeners are still notified.
-            if (runWorkerCompletedEventArgs.Result is IList<IDeviceConnection>)
+            if (runWorkerCompletedEventArgs.Error == null && runWorkerCompletedEventArgs.Result is IList<IDeviceConnection>)
             {
-                foreach (var connection in _discoveredDevices)
+                lock (_discoveredDevicesLock)
                 {
-                    // Adds the discovered devices, not the worker's result; the two are the same
-                    // list.
-                    if (_boundDevice == null || _boundDevice == connection)
+                    foreach (var connection in _discoveredDevices)
                     {
-                        _deviceRepository.Add(connection);
+                        // Adds the discovered devices, not the worker's result; the two are the same
+                        // list.
+                        if (_boundDevice == null || _boundDevice == connection)
+                        {
+                            _deviceRepository.Add(connection);
+                        }
                     }
                 }
             }
@@ -303,6 +311,10 @@ namespace PrivaZo.ControllerTools.Communication
                                     Log.Debug("Closing unbound device.");
                                     instance.Close();
                                     _deviceRepository.Remove(instance);
+                                    lock (_discoveredDevicesLock)
+                                    {
+                                        _discoveredDevices.Remove(instance);
+                                    }
                                 }
                             }
                         }
@@ -397,7 +409,10 @@ namespace PrivaZo.ControllerTools.Communication
 
             foreach (var conn in connectionsToRemove)
             {
-                _discoveredDevices.Remove(conn);
+                lock (_discoveredDevicesLock)
+                {
+                    _discoveredDevices.Remove(conn);
+                }
                 _deviceRepository.Remove(conn);
                 // Masters are disposed last, after their dependent slaves are gone.
                 conn.Dispose();
@@ -418,16 +433,22 @@ namespace PrivaZo.ControllerTools.Communication
             }
 
             _deviceRepository.Remove(slave);
-            _discoveredDevices.Remove(slave);
+            lock (_discoveredDevicesLock)
+            {
+                _discoveredDevices.Remove(slave);
+            }
             slave.Dispose();
         }
 
         private void FtdiDeviceEnumerator_PacketReceived(IDeviceConnection device, PacketReceivedEventArgs e)
         {
             // Any packet from a connection marks it as discovered.
-            if (!_discoveredDevices.Contains(device))
+            lock (_discoveredDevicesLock)
             {
-                _discoveredDevices.Add(device);
+                if (!_discoveredDevices.Contains(device))
+                {
+                    _discoveredDevices.Add(device);
+                }
             }
         }
 
@@ -456,25 +477,28 @@ namespace PrivaZo.ControllerTools.Communication
                 IDeviceConnection matching = null;
                 // Matching is by address alone, across all masters. A second master's unit with
                 // the same address shares the first slave object.
-                matching = _discoveredDevices.FirstOrDefault((d) => d.Address == slaveConnection.Address);
-                if (matching != null)
+                lock (_discoveredDevicesLock)
                 {
-                    slaveConnection = matching as SlaveDeviceConnection;
-                }
-                else
-                {
-                    // slaves need to be able to lock the bus with arbitration when registered with the
-                    slaveConnection.LockBus();
+                    matching = _discoveredDevices.FirstOrDefault((d) => d.Address == slaveConnection.Address);
+                    if (matching != null)
+                    {
+                        slaveConnection = matching as SlaveDeviceConnection;
+                    }
+                    else
+                    {
+                        // slaves need to be able to lock the bus with arbitration when registered with the
+                        slaveConnection.LockBus();
 
-                    // packet receiver runs in lock mode.
-                    slaveConnection.StartReceiver();
+                        // packet receiver runs in lock mode.
+                        slaveConnection.StartReceiver();
 
-                    // if we get multiple responses from the slave, the connection forwards
-                    // them back to the master for routing again.
-                    _discoveredDevices.Add(slaveConnection);
-                    // After registration, later packets from this address are routed to the slave
-                    // and no longer arrive here.
-                    deviceConnection.RegisterFilter(slaveConnection.PacketFilter, slaveConnection);
+                        // if we get multiple responses from the slave, the connection forwards
+                        // them back to the master for routing again.
+                        _discoveredDevices.Add(slaveConnection);
+                        // After registration, later packets from this address are routed to the slave
+                        // and no longer arrive here.
+                        deviceConnection.RegisterFilter(slaveConnection.PacketFilter, slaveConnection);
+                    }
                 }
                 // The first packet, which triggered discovery, is passed on by hand.
                 slaveConnection.ReceivePacket(packetReceivedEventArgs.ReceivedPacket);
