@@ -174,17 +174,22 @@ namespace PrivaZo.ControllerTools.Communication
                         // A claim from an address already known passes in the existing connection,
                         // so the enumerator re-requests its details instead of creating a
                         // duplicate.
-                        _j1939Connections.TryGetValue(message.SourceAddress, out connection);
+                        lock (_j1939Connections)
+                            _j1939Connections.TryGetValue(message.SourceAddress, out connection);
 
                         connection = _deviceEnumeratorService.ReceiveMessage(this, message, connection);
                         if (connection != null)
-                            _j1939Connections[message.SourceAddress] = connection;
+                            lock (_j1939Connections)
+                                _j1939Connections[message.SourceAddress] = connection;
                     }
                 }
                 else if (message.PGN == J1939.J1939Ef00MessagePgn && message.dataLength > 0)
                 {
                     IDeviceConnection connection;
-                    if (_j1939Connections.TryGetValue(message.SourceAddress, out connection))
+                    bool known;
+                    lock (_j1939Connections)
+                        known = _j1939Connections.TryGetValue(message.SourceAddress, out connection);
+                    if (known)
                     {
                         ReceivedPacket pkt = new ReceivedPacket();
                         // Each frame gets a fresh packet, so a packet spread over several EF00
