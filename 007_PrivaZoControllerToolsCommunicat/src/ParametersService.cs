@@ -111,9 +111,9 @@ namespace PrivaZo.ControllerTools.Communication
                 if (connection.Send(packetFormatter.Packet))
                 {
                     Status = ServiceStatus.WaitingForResult;
-                    // Blocks the calling thread for up to ReadTimeout milliseconds until
+                    // Blocks the calling thread for up to SetTimeout milliseconds until
                     // ConnectionOnPacketReceived signals a reply.
-                    if (receiveEvent.Wait(ReadTimeout))
+                    if (receiveEvent.Wait(SetTimeout))
                     {
                         Status = ServiceStatus.ReadingResult;
                         var index = 0;
