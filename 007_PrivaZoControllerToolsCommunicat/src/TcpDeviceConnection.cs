@@ -39,9 +39,8 @@ namespace PrivaZo.ControllerTools.Communication
         private readonly IPAddress _ip;
         private readonly int _port;
         /// <summary>
-        /// Maps a filter to the connection that gets packets from other addresses. It is not
-        /// locked, so registering from a packet handler runs on the receiver thread while Receiver
-        /// is iterating it.
+        /// Maps a filter to the connection that gets packets from other addresses. Changes are
+        /// made under its own lock, and Receiver iterates a copy taken under that lock.
         /// </summary>
         private Dictionary<IPacketFilter, IDeviceConnection> filters;
 
@@ -296,12 +295,20 @@ namespace PrivaZo.ControllerTools.Communication
 
         public void RegisterFilter(IPacketFilter filter, IDeviceConnection receiver)
         {
-            filters.Add(filter, receiver);
+            lock (filters)
+            {
+                filters.Add(filter, receiver);
+            }
         }
 
         public void UnregisterFilter(IPacketFilter filter)
         {
-            if (filters.Remove(filter))
+            bool removed;
+            lock (filters)
+            {
+                removed = filters.Remove(filter);
+            }
+            if (removed)
             {
                 Log.Info(string.Format("Slave {0} routing filter removed.", filter.ToString()));
             }
@@ -453,7 +460,12 @@ namespace PrivaZo.ControllerTools.Communication
                                     bool packetRouted = false;
                                     // The first filter that matches wins, so overlapping filters
                                     // depend on dictionary order.
-                                    foreach (var filter in filters)
+                                    List<KeyValuePair<IPacketFilter, IDeviceConnection>> filterSnapshot;
+                                    lock (filters)
+                                    {
+                                        filterSnapshot = new List<KeyValuePair<IPacketFilter, IDeviceConnection>>(filters);
+                                    }
+                                    foreach (var filter in filterSnapshot)
                                     {
                                         if (filter.Key.Apply(_currentPacket.Packet))
                                         {
