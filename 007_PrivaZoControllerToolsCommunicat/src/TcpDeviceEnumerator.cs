@@ -22,6 +22,11 @@ namespace PrivaZo.ControllerTools.Communication
     {
         private static readonly Logger Log = LogManager.GetLogger("TcpDeviceEnumerator");
         private readonly object _lock = new object();
+        /// <summary>
+        /// Guards the discovered and secondary lists. It is never held while a connection is
+        /// called, because the receiver threads take it while holding their connection's lock.
+        /// </summary>
+        private readonly object _listLock = new object();
         private readonly IDeviceRepository _deviceRepository;
         private IList<IDeviceConnection> _discoveredDevices;
         private IList<IDeviceConnection> _slaveDevices;
@@ -64,8 +69,12 @@ namespace PrivaZo.ControllerTools.Communication
             {
                 // Devices that answered since the last run are taken out as a snapshot, and the
                 // list is emptied for the replies to this run's request.
-                List<IDeviceConnection> connectedDevices = _discoveredDevices.ToList();
-                _discoveredDevices.Clear();
+                List<IDeviceConnection> connectedDevices;
+                lock (_listLock)
+                {
+                    connectedDevices = _discoveredDevices.ToList();
+                    _discoveredDevices.Clear();
+                }
 
                 foreach(TcpDeviceConnection device in _expectedDevices)
                 {
@@ -245,13 +254,16 @@ namespace PrivaZo.ControllerTools.Communication
             }
 
             // Add the slaves to the discovered devices
-            foreach (var slave in _slaveDevices)
+            lock (_listLock)
             {
-                // Adds the secondary devices found during the sleep, then clears them so each is
-                // added only once.
-                devices.Add(slave);
+                foreach (var slave in _slaveDevices)
+                {
+                    // Adds the secondary devices found during the sleep, then clears them so each is
+                    // added only once.
+                    devices.Add(slave);
+                }
+                _slaveDevices.Clear();
             }
-            _slaveDevices.Clear();
 
 
             doWorkEventArgs.Result = devices;
@@ -303,13 +315,16 @@ namespace PrivaZo.ControllerTools.Communication
         private BackgroundWorker _backgroundWorker;
 
         /// <summary>
-        /// Raised on the receiver thread. It writes to the discovered list without taking _lock.
+        /// Raised on the receiver thread. It writes to the discovered list under _listLock.
         /// </summary>
         private void TcpDeviceEnumerator_PacketReceived(IDeviceConnection device, PacketReceivedEventArgs e)
         {
-            if(_discoveredDevices.Contains(device) == false)
+            lock (_listLock)
             {
-                _discoveredDevices.Add(device);
+                if(_discoveredDevices.Contains(device) == false)
+                {
+                    _discoveredDevices.Add(device);
+                }
             }
         }
 
@@ -325,7 +340,10 @@ namespace PrivaZo.ControllerTools.Communication
 
                 // The match is on Address only, so a secondary device whose address equals a
                 // device already listed is reused rather than created.
-                existingDevice = _discoveredDevices.FirstOrDefault(d => d.Address == slaveConnection.Address);
+                lock (_listLock)
+                {
+                    existingDevice = _discoveredDevices.FirstOrDefault(d => d.Address == slaveConnection.Address);
+                }
                 if(existingDevice != null)
                 {
                     Log.Info("Slave device already exists.");
@@ -339,7 +357,10 @@ namespace PrivaZo.ControllerTools.Communication
                     slaveConnection.StartReceiver();
                     #endregion
 
-                    _slaveDevices.Add(slaveConnection);
+                    lock (_listLock)
+                    {
+                        _slaveDevices.Add(slaveConnection);
+                    }
                     // Once the filter is registered, later packets from this address go to the
                     // secondary device and no longer reach this handler.
                     masterDevice.RegisterFilter(slaveConnection.PacketFilter, slaveConnection);
