@@ -56,6 +56,16 @@ namespace PrivaZo.ControllerTools.Communication
         /// Captures the bytes that were discarded while looking for debug messages
         /// </summary>
         private List<byte> discardedBytes = new List<byte>();
+
+        /// <summary>
+        /// Signalled when the receiver worker is not running
+        /// </summary>
+        private readonly ManualResetEvent receiverStopped = new ManualResetEvent(true);
+
+        /// <summary>
+        /// The thread running the receiver worker
+        /// </summary>
+        private Thread receiverThread;
         #endregion
 
         /// <summary>
@@ -241,6 +251,7 @@ namespace PrivaZo.ControllerTools.Communication
             // Each call adds another DoWork handler and starts the worker again, so this is meant
             // to be called once per connection.
             this.receiver.DoWork += new DoWorkEventHandler(this.receiver_DoWork);
+            this.receiverStopped.Reset();
             this.receiver.RunWorkerAsync();
         }
 
@@ -252,7 +263,10 @@ namespace PrivaZo.ControllerTools.Communication
         public void RegisterFilter(IPacketFilter filter, IDeviceConnection redirectReceiver)
         {
             // Dictionary.Add throws ArgumentException if the same filter is registered twice.
-            this.filters.Add(filter, redirectReceiver);
+            lock (this.filters)
+            {
+                this.filters.Add(filter, redirectReceiver);
+            }
         }
 
         /// <summary>
@@ -262,7 +276,13 @@ namespace PrivaZo.ControllerTools.Communication
         public void UnregisterFilter(IPacketFilter filter)
         {
             // Removing a filter that was never registered does nothing and logs nothing.
-            if (this.filters.Remove(filter))
+            bool removed;
+            lock (this.filters)
+            {
+                removed = this.filters.Remove(filter);
+            }
+
+            if (removed)
             {
                 Log.Info(string.Format("Slave {0} routing filter removed.", filter.ToString()));
             }
@@ -332,6 +352,9 @@ namespace PrivaZo.ControllerTools.Communication
             ReceivedPacket packet = null;
 
             Log.Debug(MethodBase.GetCurrentMethod().Name);
+            this.receiverThread = Thread.CurrentThread;
+            try
+            {
             // Cancellation is polled once per pass, so shutdown waits for the current read and for
             // the parse of the queued data to finish.
             while (!this.receiver.CancellationPending)
@@ -422,7 +445,13 @@ namespace PrivaZo.ControllerTools.Communication
                                         // Only the first filter whose Apply returns true receives
                                         // the packet; the remaining filters are not asked. The
                                         // order follows the Dictionary enumeration order.
-                                        foreach (KeyValuePair<IPacketFilter, IDeviceConnection> filter in this.filters)
+                                        KeyValuePair<IPacketFilter, IDeviceConnection>[] filterSnapshot;
+                                        lock (this.filters)
+                                        {
+                                            filterSnapshot = this.filters.ToArray();
+                                        }
+
+                                        foreach (KeyValuePair<IPacketFilter, IDeviceConnection> filter in filterSnapshot)
                                         {
                                             if (filter.Key.Apply(packet.Packet))
                                             {
@@ -462,6 +491,11 @@ namespace PrivaZo.ControllerTools.Communication
                         }
                     }
                 }
+            }
+            }
+            finally
+            {
+                this.receiverStopped.Set();
             }
 
             Log.Debug("Receiver shutdown");
@@ -566,9 +600,14 @@ namespace PrivaZo.ControllerTools.Communication
         /// </summary>
         public void Dispose()
         {
-            // This only asks for cancellation and does not wait. The worker can still be polling
-            // the device when Dispose runs on it just after.
+            // Asks for cancellation and, unless called from the worker itself, waits for the
+            // worker to stop before the device is disposed.
             this.receiver.CancelAsync();
+            if (Thread.CurrentThread != this.receiverThread)
+            {
+                this.receiverStopped.WaitOne();
+            }
+
             if (this.deviceConnection != null)
             {
                 this.deviceConnection.Dispose();
