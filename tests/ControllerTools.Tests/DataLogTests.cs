@@ -13,15 +13,23 @@ namespace ControllerTools.Tests
         /// </summary>
         internal static byte[] WriteLog(DateTime start, params int[] temperatures)
         {
+            return WriteLog(start, true, temperatures);
+        }
+
+        /// <summary>
+        /// Undated records carry only their offset in milliseconds, a second apart.
+        /// </summary>
+        internal static byte[] WriteLog(DateTime start, bool dated, int[] temperatures)
+        {
             var log = new MemoryStream();
             for (var i = 0; i < temperatures.Length; i++)
             {
                 var time = start.AddSeconds(i);
-                var entry = new DataLogEntry
+                var entry = dated ? new DataLogEntry
                 {
                     date = (uint)((time.Year << 9) | ((time.Month - 1) << 5) | time.Day),
                     time = (uint)time.TimeOfDay.TotalMilliseconds
-                };
+                } : new DataLogEntry { millisecond_offset = (uint)(i * 1000) };
                 entry.parameters.Add(new ParameterEntry { paramID = 5, s32_value = temperatures[i] });
                 entry.parameters.Add(new ParameterEntry { paramID = 1, u32_value = 250 });
                 var record = new MemoryStream();
@@ -47,6 +55,10 @@ namespace ControllerTools.Tests
 
             var lines = csv.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(new[] { "Date,Time,Temperature,Setpoint", Row(start, 215), Row(start.AddSeconds(1), -15) }, lines);
+
+            // Undated records are stamped from the file's time plus their offset.
+            csv = new Protobuf().Deserialize(new MemoryStream(WriteLog(start, false, new[] { 1, 2, 3 })), "CSV", start, configuration.Parameters, false);
+            Assert.Equal(Row(start.AddSeconds(2), 3), csv.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)[2]);
         }
     }
 }

@@ -106,15 +106,15 @@ namespace ProtogenPortable
                     // Unsigned subtraction: an offset smaller than the first one wraps around to a
                     // huge value rather than going negative.
                     elapsedTime = entry.millisecond_offset - firstLogTime;
-                    // The offset is added to the running stamp, so without a date and time in each
-                    // record the elapsed times add up from one row to the next.
-                    timestampUtc = timestampUtc.AddMilliseconds(Convert.ToDouble(elapsedTime));
+                    // The offset is added to a copy of the base stamp, so the base stays the same
+                    // from one row to the next when records carry no date and time.
+                    DateTime rowTimestampUtc = timestampUtc.AddMilliseconds(Convert.ToDouble(elapsedTime));
 
                     // Short date and long time follow the current culture, so a culture whose date
                     // contains commas shifts the CSV columns.
                     ret.AppendFormat("{0},{1}",
-                                     timestampUtc.ToShortDateString(),
-                                     timestampUtc.ToLongTimeString());
+                                     rowTimestampUtc.ToShortDateString(),
+                                     rowTimestampUtc.ToLongTimeString());
 
                     foreach(ParameterEntry p in entry.parameters)
                     {
