@@ -108,7 +108,7 @@ namespace PrivaZo.ControllerTools.Communication
 
                         #region Create device ID request packet
 
-                        Packet idPacket = new Packet((byte)6);
+                        Packet idPacket = new Packet(PacketType.DeviceInfoRequest);
                         idPacket.InitializeHeader();
                         idPacket.Append((byte)1);   // Device ID Command
                         idPacket.UpdateLength();

@@ -17,7 +17,7 @@ namespace PrivaZo.ControllerTools.FileOperations
       // Every request built here starts from a fresh Packet, so calling CreatePacket again
       // discards anything appended before. CompletePacket must follow, because it appends the
       // payload and applies the CRC last.
-      Packet = new Packet(20);
+      Packet = new Packet(PacketType.FileOperation);
       Packet.InitializeHeader(address);
     }
 

@@ -38,7 +38,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     public override void CreatePacket(byte address)
     {
       // The read request uses 24 where most other requests here use 20.
-      Packet = new Packet(24);
+      Packet = new Packet(PacketType.FileRead);
       Packet.InitializeHeader(address);
     }
 

@@ -43,7 +43,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     {
       // The value 20 passed to Packet is shared with the close, open and remove requests. The read
       // request uses 24 and the write request uses 22.
-      Packet = new Packet(20);
+      Packet = new Packet(PacketType.FileOperation);
       Packet.InitializeHeader(address);
     }
 

@@ -21,7 +21,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     public override void CreatePacket(byte address)
     {
       // The write request uses 22.
-      Packet = new Packet(22);
+      Packet = new Packet(PacketType.FileWrite);
       Packet.InitializeHeader(address);
     }
 

@@ -22,7 +22,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     public override void CreatePacket(byte address)
     {
       // The open-read request uses the same header value, 20, as the open-write request.
-      Packet = new Packet(20);
+      Packet = new Packet(PacketType.FileOperation);
       Packet.InitializeHeader(address);
     }
 

@@ -22,7 +22,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     public override void CreatePacket(byte address)
     {
       // The same header value, 20, is used by the close, open-read and remove requests.
-      Packet = new Packet(20);
+      Packet = new Packet(PacketType.FileOperation);
       Packet.InitializeHeader(address);
     }
 

@@ -21,7 +21,7 @@ namespace PrivaZo.ControllerTools.FileOperations
     public override void CreatePacket(byte address)
     {
       // This uses the same header value, 20, as the other file-name requests.
-      Packet = new Packet(20);
+      Packet = new Packet(PacketType.FileOperation);
       Packet.InitializeHeader(address);
     }
 
