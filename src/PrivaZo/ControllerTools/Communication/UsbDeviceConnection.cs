@@ -355,143 +355,143 @@ namespace PrivaZo.ControllerTools.Communication
             this.receiverThread = Thread.CurrentThread;
             try
             {
-            // Cancellation is polled once per pass, so shutdown waits for the current read and for
-            // the parse of the queued data to finish.
-            while (!this.receiver.CancellationPending)
-            {
-                bytesAvailable = 0;
-                if ((this.deviceConnection.GetRxBytesAvailable(ref bytesAvailable) == FTDI.FT_STATUS.FT_OK) && (bytesAvailable > 0))
+                // Cancellation is polled once per pass, so shutdown waits for the current read and for
+                // the parse of the queued data to finish.
+                while (!this.receiver.CancellationPending)
                 {
-                    Log.Debug("FTDI device has {0} bytes available.", bytesAvailable);
-                    // The read is clamped to the free space left in the queue, so AddRange never
-                    // gets more than fits. Any bytes beyond that stay in the driver for a later
-                    // pass. Capacity is 4000, so the ushort cast below cannot overflow.
-                    bytesAvailable = Math.Min(bytesAvailable, (uint)this.receiveQueue.Available);
-                    bytesConsumed = 0;
-                    // A short or failed read adds nothing to the queue, and the bytes the driver
-                    // did return are thrown away with it. Processing below still runs on whatever
-                    // was already queued.
-                    if ((this.deviceConnection.Read(recieveData, bytesAvailable, ref bytesConsumed) == FTDI.FT_STATUS.FT_OK) && (bytesAvailable == bytesConsumed))
+                    bytesAvailable = 0;
+                    if ((this.deviceConnection.GetRxBytesAvailable(ref bytesAvailable) == FTDI.FT_STATUS.FT_OK) && (bytesAvailable > 0))
                     {
-                        Log.Debug("Adding {0} bytes to the receive queue.", bytesConsumed);
-                        this.receiveQueue.AddRange(recieveData, (ushort)bytesConsumed);
-                    }
-                    else
-                    {
-                        // Backs off for a millisecond so that a failing or short read does not
-                        // spin the CPU.
-                        Thread.Sleep(1);
-                    }
-                }
-                else
-                {
-                    // Idle poll interval for when the driver has no data or the status query
-                    // fails.
-                    Thread.Sleep(1);
-                }
-
-                // Process the received data
-                while (this.receiveQueue.Count >= 6)
-                {
-                    ushort messageLength;
-                    
-                    // Validate the total length
-                    var peek = this.receiveQueue.Peek(6);
-                    // Six bytes are enough for Validate to check the header and return the full
-                    // message length. Fewer than six queued bytes wait for the next poll.
-                    if (!Packet.Validate(peek, out messageLength))
-                    {
-                        // Validation failed on the message length;
-                        var byte0 = peek[0];
-
-                        // This might contain discarded debug data
-                        this.AddDiscardedData(byte0);
-
-                        // Processing will resume at the next byte as the preamble can't have any collisions
-                        this.receiveQueue.Remove();
-                    }
-                    else
-                    {
-                        // The message length counts from the start of the queue, so a whole packet
-                        // is present only when Count reaches it. Otherwise the loop breaks and
-                        // waits without consuming anything.
-                        if (this.receiveQueue.Count >= messageLength)
+                        Log.Debug("FTDI device has {0} bytes available.", bytesAvailable);
+                        // The read is clamped to the free space left in the queue, so AddRange never
+                        // gets more than fits. Any bytes beyond that stay in the driver for a later
+                        // pass. Capacity is 4000, so the ushort cast below cannot overflow.
+                        bytesAvailable = Math.Min(bytesAvailable, (uint)this.receiveQueue.Available);
+                        bytesConsumed = 0;
+                        // A short or failed read adds nothing to the queue, and the bytes the driver
+                        // did return are thrown away with it. Processing below still runs on whatever
+                        // was already queued.
+                        if ((this.deviceConnection.Read(recieveData, bytesAvailable, ref bytesConsumed) == FTDI.FT_STATUS.FT_OK) && (bytesAvailable == bytesConsumed))
                         {
-                            // There may or may not be valid data following this message - route the packet and continue trying to read packets in the buffer until there are not enough bytes to make a full packet
-                            packet = new ReceivedPacket();
-
-                            // Consume the message by grabing it from the queue
-                            var message = this.receiveQueue.Get(messageLength);
-
-                            // Set the data based on the contents of the message
-                            packet.Packet.SetData(message);
-
-                            // If the packet is complete, process routing otherwise just don't process this packet
-                            if (packet.Packet.IsComplete)
-                            {
-                                // A packet that fails IsComplete has already been taken out of the
-                                // queue by Get, so it is dropped silently and parsing goes on
-                                // after it.
-                                packet.ReceiveComplete();
-
-                                // Ignore response ACK
-                                if (packet.Packet.Type != (byte)PacketType.Response)
-                                {
-                                    // If this packet isn't for the master, try to route it to the correct receiver
-                                    if (packet.Packet.SourceAddress != this.Address)
-                                    {
-                                        Log.Debug("Packet received from the slave address {0}.", packet.Packet.SourceAddress);
-                                        bool filterApplied = false;
-                                        // Only the first filter whose Apply returns true receives
-                                        // the packet; the remaining filters are not asked. The
-                                        // order follows the Dictionary enumeration order.
-                                        KeyValuePair<IPacketFilter, IDeviceConnection>[] filterSnapshot;
-                                        lock (this.filters)
-                                        {
-                                            filterSnapshot = this.filters.ToArray();
-                                        }
-
-                                        foreach (KeyValuePair<IPacketFilter, IDeviceConnection> filter in filterSnapshot)
-                                        {
-                                            if (filter.Key.Apply(packet.Packet))
-                                            {
-                                                filter.Value.ReceivePacket(packet);
-                                                filterApplied = true;
-                                                break;
-                                            }
-                                        }
-
-                                        // With no matching filter, a packet from another address
-                                        // is raised as UnroutedPacketReceived instead of
-                                        // PacketReceived.
-                                        if (!filterApplied)
-                                        {
-                                            Log.Debug("No filtering redirect available, triggering the redirect event now");
-                                            this.ProcessUnroutedPacket(packet);
-                                        }
-                                    }
-                                    else
-                                    {
-                                        // This is for us so report the receive
-                                        PacketLog.Trace("Packet received for the address {0}.", packet.Packet.SourceAddress);
-                                        // Only packets whose source equals Address reach
-                                        // ReceivePacket. Response packets never reach it, or any
-                                        // filter, because of the type check above.
-                                        this.ReceivePacket(packet);
-                                    }
-                                }
-
-                                packet = null;
-                            }
+                            Log.Debug("Adding {0} bytes to the receive queue.", bytesConsumed);
+                            this.receiveQueue.AddRange(recieveData, (ushort)bytesConsumed);
                         }
                         else
                         {
-                            // Wait for the rest of the message to arrive
-                            break;
+                            // Backs off for a millisecond so that a failing or short read does not
+                            // spin the CPU.
+                            Thread.Sleep(1);
+                        }
+                    }
+                    else
+                    {
+                        // Idle poll interval for when the driver has no data or the status query
+                        // fails.
+                        Thread.Sleep(1);
+                    }
+
+                    // Process the received data
+                    while (this.receiveQueue.Count >= 6)
+                    {
+                        ushort messageLength;
+                    
+                        // Validate the total length
+                        var peek = this.receiveQueue.Peek(6);
+                        // Six bytes are enough for Validate to check the header and return the full
+                        // message length. Fewer than six queued bytes wait for the next poll.
+                        if (!Packet.Validate(peek, out messageLength))
+                        {
+                            // Validation failed on the message length;
+                            var byte0 = peek[0];
+
+                            // This might contain discarded debug data
+                            this.AddDiscardedData(byte0);
+
+                            // Processing will resume at the next byte as the preamble can't have any collisions
+                            this.receiveQueue.Remove();
+                        }
+                        else
+                        {
+                            // The message length counts from the start of the queue, so a whole packet
+                            // is present only when Count reaches it. Otherwise the loop breaks and
+                            // waits without consuming anything.
+                            if (this.receiveQueue.Count >= messageLength)
+                            {
+                                // There may or may not be valid data following this message - route the packet and continue trying to read packets in the buffer until there are not enough bytes to make a full packet
+                                packet = new ReceivedPacket();
+
+                                // Consume the message by grabing it from the queue
+                                var message = this.receiveQueue.Get(messageLength);
+
+                                // Set the data based on the contents of the message
+                                packet.Packet.SetData(message);
+
+                                // If the packet is complete, process routing otherwise just don't process this packet
+                                if (packet.Packet.IsComplete)
+                                {
+                                    // A packet that fails IsComplete has already been taken out of the
+                                    // queue by Get, so it is dropped silently and parsing goes on
+                                    // after it.
+                                    packet.ReceiveComplete();
+
+                                    // Ignore response ACK
+                                    if (packet.Packet.Type != (byte)PacketType.Response)
+                                    {
+                                        // If this packet isn't for the master, try to route it to the correct receiver
+                                        if (packet.Packet.SourceAddress != this.Address)
+                                        {
+                                            Log.Debug("Packet received from the slave address {0}.", packet.Packet.SourceAddress);
+                                            bool filterApplied = false;
+                                            // Only the first filter whose Apply returns true receives
+                                            // the packet; the remaining filters are not asked. The
+                                            // order follows the Dictionary enumeration order.
+                                            KeyValuePair<IPacketFilter, IDeviceConnection>[] filterSnapshot;
+                                            lock (this.filters)
+                                            {
+                                                filterSnapshot = this.filters.ToArray();
+                                            }
+
+                                            foreach (KeyValuePair<IPacketFilter, IDeviceConnection> filter in filterSnapshot)
+                                            {
+                                                if (filter.Key.Apply(packet.Packet))
+                                                {
+                                                    filter.Value.ReceivePacket(packet);
+                                                    filterApplied = true;
+                                                    break;
+                                                }
+                                            }
+
+                                            // With no matching filter, a packet from another address
+                                            // is raised as UnroutedPacketReceived instead of
+                                            // PacketReceived.
+                                            if (!filterApplied)
+                                            {
+                                                Log.Debug("No filtering redirect available, triggering the redirect event now");
+                                                this.ProcessUnroutedPacket(packet);
+                                            }
+                                        }
+                                        else
+                                        {
+                                            // This is for us so report the receive
+                                            PacketLog.Trace("Packet received for the address {0}.", packet.Packet.SourceAddress);
+                                            // Only packets whose source equals Address reach
+                                            // ReceivePacket. Response packets never reach it, or any
+                                            // filter, because of the type check above.
+                                            this.ReceivePacket(packet);
+                                        }
+                                    }
+
+                                    packet = null;
+                                }
+                            }
+                            else
+                            {
+                                // Wait for the rest of the message to arrive
+                                break;
+                            }
                         }
                     }
                 }
-            }
             }
             finally
             {
