@@ -98,7 +98,7 @@ namespace PrivaZo.ControllerTools.Presenters
 			var methodToUse = (eventArgs as LogDownloadEventArgs).Mode;
 
             int fileCount = 0;
-            int minDateCount = 0;
+            int firstFileIndex = 0;
 
             // A null list means no listing has succeeded yet; one refresh is tried before the
             // download gives up.
@@ -126,7 +126,7 @@ namespace PrivaZo.ControllerTools.Presenters
 					break;
 
                 case "dateRange":
-	                SelectDateRange((eventArgs as LogDownloadEventArgs).DateFrom, (eventArgs as LogDownloadEventArgs).DateTo, out minDateCount, out fileCount);
+	                SelectDateRange((eventArgs as LogDownloadEventArgs).DateFrom, (eventArgs as LogDownloadEventArgs).DateTo, out firstFileIndex, out fileCount);
 					break;
 
 				default:
@@ -137,7 +137,7 @@ namespace PrivaZo.ControllerTools.Presenters
 			// Only the first file of a run passes true to Deserialize. Later files are appended to
 			// the same CSV with false.
 			var first = true;
-            for (int i = minDateCount; i < fileCount; i++)
+            for (int i = firstFileIndex; i < fileCount; i++)
 			{
 				if (View.Model.DownloadedLogFiles == null)
 				{
@@ -223,7 +223,7 @@ namespace PrivaZo.ControllerTools.Presenters
 			// sorted newest first, so this index is usually the higher one and becomes the
 			// last index of the range.
 			long diff = Int64.MaxValue;
-			int minDateValue = Int32.MaxValue;
+			int nearestFromIndex = Int32.MaxValue;
 
 			for (int k = 0; k < fileCount; ++k)
 			{
@@ -237,12 +237,12 @@ namespace PrivaZo.ControllerTools.Presenters
 				if (Math.Abs(dateFrom.Ticks - fileTime.Ticks) < diff)
 				{
 					diff = Math.Abs(dateFrom.Ticks - fileTime.Ticks);
-					minDateValue = k;
+					nearestFromIndex = k;
 				}
 			}
 
 			diff = Int64.MaxValue;
-			int maxDateValue = Int32.MaxValue;
+			int nearestToIndex = Int32.MaxValue;
 
 			for (int j = 0; j < fileCount; j++)
 			{
@@ -254,15 +254,15 @@ namespace PrivaZo.ControllerTools.Presenters
 				if (Math.Abs(dateTo.Ticks - fileTime.Ticks) < diff)
 				{
 					diff = Math.Abs(dateTo.Ticks - fileTime.Ticks);
-					maxDateValue = j;
+					nearestToIndex = j;
 				}
 			}
 
 			// The file nearest dateTo is the start index and the file nearest dateFrom
 			// the last. For example, with the files nearest dateTo at index 2 and dateFrom
 			// at index 5, indexes 2, 3, 4 and 5 are taken. With no log in the range none is.
-			first = maxDateValue;
-			end = (minDateValue == Int32.MaxValue) ? 0 : minDateValue + 1;
+			first = nearestToIndex;
+			end = (nearestFromIndex == Int32.MaxValue) ? 0 : nearestFromIndex + 1;
 		}
 
 		private void ViewOnLoad(object sender, EventArgs eventArgs)
