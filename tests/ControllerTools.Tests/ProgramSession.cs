@@ -83,6 +83,15 @@ namespace ControllerTools.Tests
                    forms.Select(f => Descendants(f).FirstOrDefault(c => c.GetType().Name == type)).LastOrDefault(c => c != null);
         }
 
+        /// <summary>
+        /// The form a control stands on: a control whose own handle is not made yet would run an
+        /// Invoke on the calling thread.
+        /// </summary>
+        private static Control Owner(Control control)
+        {
+            return control.FindForm() ?? control;
+        }
+
         private static IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)
@@ -125,7 +134,7 @@ namespace ControllerTools.Tests
             }
 
             string result = null;
-            form.Invoke(new Action(() =>
+            Owner(form).Invoke(new Action(() =>
             {
                 object value = form;
                 foreach (var member in path.Split('.'))
@@ -152,7 +161,7 @@ namespace ControllerTools.Tests
         {
             var form = Find(formType);
             var control = form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-            form.BeginInvoke(new Action(() =>
+            Owner(form).BeginInvoke(new Action(() =>
             {
                 if (action == "click")
                 {
@@ -201,7 +210,7 @@ namespace ControllerTools.Tests
         public void Write(string type, string path, string text)
         {
             var control = Find(type);
-            control.Invoke(new Action(() =>
+            Owner(control).Invoke(new Action(() =>
             {
                 object target = control;
                 var members = path.Split('.');
@@ -231,7 +240,7 @@ namespace ControllerTools.Tests
         public void Call(string type, string method)
         {
             var control = Find(type);
-            control.Invoke(new Action(() => control.GetType().GetMethod(method).Invoke(control, null)));
+            Owner(control).Invoke(new Action(() => control.GetType().GetMethod(method).Invoke(control, null)));
         }
 
         private static object Member(object target, string name)
@@ -271,7 +280,7 @@ namespace ControllerTools.Tests
                 var text = assignment.Substring(assignment.IndexOf('=') + 1);
                 property.SetValue(args, Convert.ChangeType(text, property.PropertyType, CultureInfo.InvariantCulture), null);
             }
-            control.BeginInvoke(new Action(() => handler.DynamicInvoke(control, args)));
+            Owner(control).BeginInvoke(new Action(() => handler.DynamicInvoke(control, args)));
             Thread.Sleep(300);
         }
 
@@ -298,7 +307,7 @@ namespace ControllerTools.Tests
         {
             var control = Find(type);
             string[] items = null;
-            control.Invoke(new Action(() =>
+            Owner(control).Invoke(new Action(() =>
             {
                 object value = control;
                 foreach (var member in path.Split('.'))
@@ -317,7 +326,7 @@ namespace ControllerTools.Tests
         {
             var view = Find("LiveDataView");
             string[] values = null;
-            view.Invoke(new Action(() =>
+            Owner(view).Invoke(new Action(() =>
             {
                 var model = (PrivaZo.ControllerTools.Models.LiveDataPagesModel)Member(view, "Model");
                 // No results until the page's first read has completed.
@@ -331,7 +340,7 @@ namespace ControllerTools.Tests
         {
             var form = (Form)Find("MainView");
             string[] names = null;
-            form.Invoke(new Action(() =>
+            Owner(form).Invoke(new Action(() =>
             {
                 var tabs = (TabControl)form.GetType().GetField("pagesTabControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 names = tabs.TabPages.Cast<TabPage>().Select(t => t.Text).ToArray();
