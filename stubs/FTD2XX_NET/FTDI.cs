@@ -52,7 +52,10 @@ namespace FTD2XX_NET
             {
                 using (var probe = new TcpClient())
                 {
-                    return probe.ConnectAsync(endpoint.Address, endpoint.Port).Wait(500) && probe.Connected;
+                    // A blocking connect: on this machine's loopback it answers or is refused at
+                    // once, with no wait on a pool thread that a busy process may not have free.
+                    probe.Connect(endpoint);
+                    return probe.Connected;
                 }
             }
             catch (Exception)
