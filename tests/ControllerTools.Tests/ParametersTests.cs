@@ -110,6 +110,24 @@ namespace ControllerTools.Tests
         }
 
         [Fact]
+        public void SetWithoutAControllerSaysSoAndReportsNoSuccess()
+        {
+            var session = ProgramSession.Create("127.0.0.254", "Example.jcf");
+            session.Start();
+            Assert.True(session.WaitFor("MainView", "Model.Title"));
+            session.Act("MainView", "pagesTabControl", "select:1");
+
+            session.EditParameter(1, "42.5");
+            session.Raise("EditParametersView", "SetClicked");
+
+            Assert.True(session.WaitFor("MessageBoxForm"));
+            Assert.Equal("Operation not available - no devices connected/found", session.Read("MessageBoxForm", "msgbox_text"));
+            session.Close("MessageBoxForm");
+            Assert.NotEqual("Parameter set operation completed successfully", session.Read("MainView", "statusBarMessagePanel.Text"));
+            session.Close("MainView");
+        }
+
+        [Fact]
         public void ExportedParametersAreRestoredByImport()
         {
             var session = StartOnParametersTab();

@@ -521,8 +521,9 @@ namespace ControllerTools.Presenters
             var activeConnection = PresenterBinder.ApplicationState.HasItem("ActiveConnection") ?
                 PresenterBinder.ApplicationState.GetItem<IDeviceConnection>("ActiveConnection") : null;
 
-            // With no active connection, unrouted parameters are not written at all, and no
-            // message says so.
+            bool success = true;
+            // With no active connection, unrouted parameters are not written, and the set is
+            // reported as failed.
             if (activeConnection != null)
             {
                 if (!parametersByConnection.ContainsKey(activeConnection.Address))
@@ -531,8 +532,12 @@ namespace ControllerTools.Presenters
                 }
                 parametersByConnection[activeConnection.Address].AddRange(unroutedParameters);
             }
+            else if (unroutedParameters.Count > 0)
+            {
+                View.ShowNoConnectionAvailable();
+                success = false;
+            }
 
-            bool success = true;
             // Check which parameters are being sent to which address
             foreach (KeyValuePair<byte, List<ControllerParameter>> pair in parametersByConnection)
             {
@@ -552,11 +557,12 @@ namespace ControllerTools.Presenters
                     var parmsService = new ParametersService (targetConnection);
                     // Send parameter sets separately so we can target many devices with many parameters each
                     var result = parmsService.SetParameters(parametersToSet);
-                    // A failed transfer reports its code but leaves success true, so the success
-                    // message can still appear afterwards.
+                    // A failed transfer reports its code and marks the set as failed, so no success
+                    // message appears afterwards.
                     if (result.Result != ParameterSetOperationResults.ResultCode.Success)
                     {
                         View.ShowSetFailed(result.Result);
+                        success = false;
                     }
                     else
                     {

@@ -560,8 +560,9 @@ namespace PrivaZo.ControllerTools.Presenters
                     ? PresenterBinder.ApplicationState.GetItem<IDeviceConnection>("ActiveConnection")
                     : null;
 
+                var success = true;
                 // Without an active connection, unrouted included parameters are never sent, and
-                // no message is shown for them.
+                // the set is reported as failed.
                 if (activeConnection != null)
                 {
                     if (!connectionParameters.ContainsKey(activeConnection.Address))
@@ -570,8 +571,12 @@ namespace PrivaZo.ControllerTools.Presenters
                     }
                     connectionParameters[activeConnection.Address].AddRange(unroutedParameters);
                 }
+                else if (unroutedParameters.Any())
+                {
+                    View.ShowNoConnectionAvailable();
+                    success = false;
+                }
 
-                var success = true;
 
                 foreach (var pair in connectionParameters)
                 {
