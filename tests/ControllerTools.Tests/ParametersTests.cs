@@ -187,6 +187,19 @@ namespace ControllerTools.Tests
         }
 
         [Fact]
+        public void StringElementOfAStructEndsAtItsNul()
+        {
+            var site = new StructParameterDescriptor(9, "Site");
+            site.Elements.Add(new StringParameterDescriptor(0, "Name"));
+            site.Elements.Add(new NumericParameterDescriptor(NumericParameterType.Unsigned8Bit, 1, "Hour"));
+            var parameter = site.CreateStoreInstance();
+
+            parameter.Update(new byte[] { 0x41, 0x42, 0, 7 });
+
+            Assert.Equal("AB\t7", parameter.ExportValue());
+        }
+
+        [Fact]
         public void StructParameterParsesAndGetsItsEditor()
         {
             var store = DeviceServicesTests.ShippedParameters();

@@ -42,22 +42,25 @@ namespace PrivaZo.ControllerTools.Common.Parameters
 
         public override int Update(byte[] source, int offset = 0)
         {
-            // Everything from offset to the end of the buffer is treated as this string, so any
-            // trailing bytes are consumed too.
+            // The string runs to its NUL, or without one to the end of the buffer.
             var size = source.Count() - offset;
 
             var str = Encoding.ASCII.GetString(source, offset, size);
             // Search for the delimiter and terminate string.
 
             var delimIndex = str.IndexOf('\0');
-            // Text after the first NUL is dropped. For example, bytes "AB\0CD" give "AB", while
-            // the whole remaining size is still reported as consumed.
+            // Text after the first NUL is left for whatever follows. For example, bytes "AB\0CD"
+            // give "AB", and 3 bytes are reported as consumed.
             if (delimIndex > -1)
+            {
                 str = str.Substring(0, delimIndex);
+                size = delimIndex + 1;
+            }
 
             Value = str;
 
-            // Returns the byte count read from the buffer, not the length of the stored string.
+            // Returns the byte count read from the buffer, the NUL included, not the length of the
+            // stored string.
             return size;
         }
 
