@@ -71,6 +71,10 @@ namespace ControllerTools.Views
 			offRadioButton.Text = descriptor.OffLabel;
 
 			includeCheckBox.Visible = includeVisible;
+
+			// Starts on the off option, which raises the off button's CheckedChanged and so checks
+			// the include box; a read-only parameter is excluded again below.
+			Value = false;
             
 			// Read-only parameters are excluded and every input is disabled, so the user cannot
 			// change them.
@@ -81,10 +85,6 @@ namespace ControllerTools.Views
 				offRadioButton.Enabled = false;
 				onRadioButton.Enabled = false;
 			}
-
-			// Starts on the off option, which raises the off button's CheckedChanged and so checks
-			// the include box.
-			Value = false;
         }
 
 		public void ShowValidation(bool isValid, string result)

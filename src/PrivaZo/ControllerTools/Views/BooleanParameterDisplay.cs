@@ -63,6 +63,8 @@ namespace PrivaZo.ControllerTools.Views
             onRadioButton.Text = descriptor.OnLabel;
             offRadioButton.Text = descriptor.OffLabel;
             includeCheckBox.Visible = includeVisible;
+            // Set before the read-only block, since setting it ticks the include box.
+            Value = false;
 
             // For read-only descriptors, the include box and both buttons are disabled.
             if(descriptor.ReadOnly)
@@ -72,8 +74,6 @@ namespace PrivaZo.ControllerTools.Views
                 offRadioButton.Enabled = false;
                 onRadioButton.Enabled = false;
             }
-
-            Value = false;
         }
 
         #region "Properties"
