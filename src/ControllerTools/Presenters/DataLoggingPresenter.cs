@@ -532,7 +532,9 @@ namespace ControllerTools.Presenters
                     {
                         Application.DoEvents();
                     }
-                    if (!csvTask.IsCompleted)
+                    // A faulted or cancelled task counts as completed too, so only a run to
+                    // completion deletes the downloaded logs.
+                    if (csvTask.Status != TaskStatus.RanToCompletion)
                     {
                         Log.Error("Failed to decode the files");
                     }
