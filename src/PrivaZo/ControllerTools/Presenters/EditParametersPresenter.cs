@@ -577,7 +577,6 @@ namespace PrivaZo.ControllerTools.Presenters
                     success = false;
                 }
 
-
                 foreach (var pair in connectionParameters)
                 {
                     var address = pair.Key;
